@@ -1,0 +1,12 @@
+using System.Runtime.InteropServices;
+
+namespace com.Dorravo.Leams.DataStruct.PSC
+{
+    [StructLayout(LayoutKind.Sequential, Pack = 1)]
+    public struct COMMPROTOCOL_LOGINAUTH
+    {
+        public COMMPROTOCOL protocol;
+        public LOGINAUTH loginauth;
+    }
+  
+}

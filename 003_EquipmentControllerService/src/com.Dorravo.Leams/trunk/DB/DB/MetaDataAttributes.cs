@@ -1,0 +1,9 @@
+namespace com.Dorravo.Leams.DB
+{
+    public enum FieldAttributeType
+    {
+        COLUMN,
+        PARAM,
+        COMMAND
+    }
+}

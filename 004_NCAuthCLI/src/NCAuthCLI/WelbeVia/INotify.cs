@@ -1,0 +1,7 @@
+namespace com.Dorravo.Leams.NewCardAuthenticationLib
+{
+    public interface INotify
+    {
+        void Notify();
+    }
+}

@@ -1,0 +1,8 @@
+namespace com.Dorravo.Leams.NewCardAuthenticationLib
+{
+    public enum LanguageType
+    {
+        zh_CN,
+        en_US
+    }
+}

@@ -1,0 +1,9 @@
+namespace com.Dorravo.Leams.NewCardAuthenticationLib
+{
+    public enum UsingStatus
+    {
+        Empty,
+        SameUser,
+        NewUser
+    }
+}

@@ -1,0 +1,8 @@
+namespace com.Dorravo.Leams.NewCardAuthenticationLib
+{
+    public enum WelbeViaCtrlMode
+    {
+        LOGON = 0,
+        LOCKSCR
+    }
+}

@@ -1,0 +1,9 @@
+using com.Dorravo.Leams.DataStruct;
+namespace com.Dorravo.Leams.SoftACUDPLib {
+    public interface IRemoteControlServerStore {
+        bool CardRegistry( SoftAC.CARDREGISTRY cards );
+        bool GetCardReg(ref SoftAC.CARDREGISTRY cards );
+        bool AppendAdminUserCard( ushort nextAdminUserCardNo, ushort totalAdminUserCards, byte[] buffer );
+    }
+
+}

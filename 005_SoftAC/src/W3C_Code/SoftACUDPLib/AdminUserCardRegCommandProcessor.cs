@@ -1,0 +1,77 @@
+using System;
+using System.Runtime.InteropServices;
+using com.Dorravo.Leams.Util;
+using com.Dorravo.Leams.UDPFrameworkLib;
+using com.Dorravo.Leams.DataStruct.SoftAC;
+
+namespace com.Dorravo.Leams.SoftACUDPLib
+{
+	/// <summary>
+	/// 注册特权卡指令操作器。
+	/// </summary>
+	public class AdminUserCardRegCommandProcessor : CommandProcessor
+	{
+		/// <summary>
+		/// AdminUserCardRegCommandProcessor构造函数。
+		/// </summary>
+		/// <param name="commandContext">指令执行工作环境。</param>
+		public AdminUserCardRegCommandProcessor(CommandContext commandContext):base(commandContext)
+		{
+		}
+		
+		/// <summary>
+		/// 指令数据类型
+		/// </summary>
+		public override Type CmdType{
+			get{return typeof(COMMAND_ADMINUSERCARDREGISTRY);}
+		}
+		
+		///软件授权各指令需要加密。
+		public override bool NeedEncrypt{get{return true;}}
+		
+		/// <summary>
+		/// (override) 处理指令数据
+		/// </summary>
+		/// <param name="data">原始数据。</param>
+		/// <param name="dataLen">数据长度。</param>
+		/// <returns>执行成功标志。true 执行成功；false 执行失败。</returns>
+		public override bool ProcessDatagram(byte[] data, int dataLen)
+		{
+			try
+			{
+				COMMAND_ADMINUSERCARDREGISTRY cmd = new COMMAND_ADMINUSERCARDREGISTRY();
+				if (dataLen != Marshal.SizeOf(this.CmdType))
+				{
+					Output.OutputLog(String.Format("AdminUserCardRegCommandProcessor.ProcessDatagram() **** 注册带用户密码的特权卡失败！非期望的数据长度 <={0}",Sender.ToString()));
+					return false;
+				}
+				cmd = (COMMAND_ADMINUSERCARDREGISTRY)StructConvert.BytesToStruct(data, this.CmdType);
+				Output.OutputLog(String.Format("AdminUserCardRegCommandProcessor.ProcessDatagram()  ****  注册带用户密码的特权卡 <= {0}", Sender.ToString()));
+				
+				REPLY_CMD reply = new REPLY_CMD();
+				reply.Init();
+				if (_commandContext.RemoteStore.AppendAdminUserCard(
+					cmd.nextAdminUserCardNo,
+					cmd.totalAdminUserCards,cmd.buffer))
+				{
+					Output.OutputLog(String.Format("AdminUserCardRegCommandProcessor.ProcessDatagram()  ****  注册带用户密码的特权卡成功 <= {0}", Sender.ToString()));
+					reply.reply = 255;
+				}
+				else
+				{
+					Output.OutputLog(String.Format("AdminUserCardRegCommandProcessor.ProcessDatagram()  ****  注册带用户密码的特权卡失败 <= {0}", Sender.ToString()));
+					reply.reply = 254;
+				}
+				Output.OutputLog(String.Format("AdminUserCardRegCommandProcessor.ProcessDatagram() reply - {0}",CommandStructDump.Dump(reply)));
+				this.ReplyBuffer = (byte[])StructConvert.StructToBytes(reply);
+				this.ReplyBufferLength = this.ReplyBuffer.Length;
+				return true;
+			}
+			catch (System.Exception ex)
+			{
+				throw ex;
+			}
+		}
+		
+	}
+}

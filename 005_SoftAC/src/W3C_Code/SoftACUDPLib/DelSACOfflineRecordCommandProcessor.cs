@@ -1,0 +1,74 @@
+using System;
+using System.Runtime.InteropServices;
+using com.Dorravo.Leams.Util;
+using com.Dorravo.Leams.UDPFrameworkLib;
+using com.Dorravo.Leams.DataStruct.SoftAC;
+
+namespace com.Dorravo.Leams.SoftACUDPLib
+{
+	/// <summary>
+	/// 删除离线授权记录指令操作器。
+	/// </summary>
+	public class DelSACOfflineRecordCommandProcessor : CommandProcessor
+	{
+		/// <summary>
+		/// DelSACOfflineRecordCommandProcessor构造函数。
+		/// </summary>
+		/// <param name="commandContext">指令执行工作环境。</param>
+		public DelSACOfflineRecordCommandProcessor(CommandContext commandContext):base(commandContext)
+		{
+		}
+		
+		/// <summary>
+		/// 指令数据类型
+		/// </summary>
+		public override Type CmdType{
+			get{return typeof(COMMAND_DEL_OFFLINE_RECORD);}
+		}
+		
+		///软件授权各指令需要加密。
+		public override bool NeedEncrypt{get{return true;}}
+		
+		/// <summary>
+		/// (override) 处理指令数据
+		/// </summary>
+		/// <param name="data">原始数据。</param>
+		/// <param name="dataLen">数据长度。</param>
+		/// <returns>执行成功标志。true 执行成功；false 执行失败。</returns>
+		public override bool ProcessDatagram(byte[] data, int dataLen)
+		{
+			try
+			{
+				COMMAND_DEL_OFFLINE_RECORD cmd = new COMMAND_DEL_OFFLINE_RECORD();
+				if (dataLen != Marshal.SizeOf(this.CmdType))
+				{
+					Output.OutputLog(String.Format("DelSACOfflineRecordCommandProcessor.ProcessDatagram() **** 删除离线授权记录失败！非期望的数据长度 <={0}",Sender.ToString()));
+					return false;
+				}
+				cmd = (COMMAND_DEL_OFFLINE_RECORD)StructConvert.BytesToStruct(data, this.CmdType);
+				Output.OutputLog(String.Format("DelSACOfflineRecordCommandProcessor.ProcessDatagram()  ****  删除离线授权记录 <= {0}", Sender.ToString()));
+				
+				REPLY_CMD reply = new REPLY_CMD();
+				reply.Init();
+				if (_commandContext.RemoteOfflineStore.DelOfflineRecord(cmd.num,cmd.data,cmd.data.Length))
+				{
+					Output.OutputLog(String.Format("DelSACOfflineRecordCommandProcessor.ProcessDatagram()  ****  删除离线授权记录成功 <= {0}", Sender.ToString()));
+					reply.reply = 255;
+				}
+				else
+				{
+					Output.OutputLog(String.Format("DelSACOfflineRecordCommandProcessor.ProcessDatagram()  ****  删除离线授权记录失败 <= {0}", Sender.ToString()));
+					reply.reply = 254;
+				}
+				Output.OutputLog(String.Format("DelSACOfflineRecordCommandProcessor.ProcessDatagram() reply - {0}",CommandStructDump.Dump(reply)));
+				this.ReplyBuffer = (byte[])StructConvert.StructToBytes(reply);
+				this.ReplyBufferLength = this.ReplyBuffer.Length;
+				return true;
+			}
+			catch (System.Exception ex)
+			{
+				throw ex;
+			}
+		}
+	}
+}
