@@ -11,8 +11,7 @@ namespace com.Dorravo.Leams.Util
         
         #region private
 
-        [System.Runtime.InteropServices.DllImport("Kernel32.dll")]
-        private static extern uint GetTickCount();
+        private static uint GetTickCount() { return (uint)Environment.TickCount; }
 
         bool _isShutdown;
    
