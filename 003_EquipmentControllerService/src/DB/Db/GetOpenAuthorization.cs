@@ -1,7 +1,6 @@
 using System.Data;
 using System;
 using com.Dorravo.Leams.Util;
-using com.Dorravo.Leams.DB.Db.Base;
 
 namespace com.Dorravo.Leams.DB.Db
 {

@@ -1,9 +1,7 @@
 using System;
 using System.Data;
 
-using com.Dorravo.Leams.Util.Log;
 using System.Data.SqlClient;
-using com.Dorravo.Leams.DB.IDao;
 using com.Dorravo.Leams.DB.Db;
 
 namespace com.Dorravo.Leams.DB.Db
