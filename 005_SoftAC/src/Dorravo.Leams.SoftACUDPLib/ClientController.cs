@@ -87,6 +87,11 @@ namespace com.Dorravo.Leams.SoftACUDPLib
             }
         }
 
+        public ClientController(string serverIP, int serverPort, int replyTimeout)
+            : this("", serverIP, serverPort, replyTimeout)
+        {
+        }
+
         public ClientController(string localIP, string serverIP, int serverPort, int replyTimeout)
             : base(serverIP, serverPort, replyTimeout)
         {

@@ -16,7 +16,8 @@ namespace com.Dorravo.Leams.DataStruct.SoftAC
         /// <summary>
         /// 已经被系统锁定
         /// </summary>
-        LOCKED=3 
+        LOCKED=3,
+        NEEDLOG = LOGGEDOFF, LOGON_STATUS_LOGON = LOGGEDOFF
     };
 
 }

@@ -16,7 +16,10 @@ namespace com.Dorravo.Leams.DataStruct.SoftAC
         /// <summary>
         /// 系统拒绝执行
         /// </summary>
-        NAK=2
+        NAK=2,
+        SENDCMD_RESULT_SUCCESSFUL = ACK, Successful = ACK,
+        SENDCMD_RESULT_CMDFAILED = ERROR, NoReply = ERROR,
+        SENDCMD_RESULT_UNSUCCESSFULREPLY = NAK, Failed = NAK
     };
 
 }

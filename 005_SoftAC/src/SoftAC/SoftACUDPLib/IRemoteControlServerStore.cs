@@ -1,4 +1,5 @@
 using com.Dorravo.Leams.DataStruct;
+using SoftAC = com.Dorravo.Leams.DataStruct.SoftAC;
 namespace com.Dorravo.Leams.SoftACUDPLib {
     public interface IRemoteControlServerStore {
         bool CardRegistry( SoftAC.CARDREGISTRY cards );

@@ -1,5 +1,6 @@
 using System;
 using com.Dorravo.Leams.DataStruct;
+using SoftAC = com.Dorravo.Leams.DataStruct.SoftAC;
 using com.Dorravo.Leams.Util;
 namespace com.Dorravo.Leams.SoftACUDPLib {
     public interface ISACServerStore {

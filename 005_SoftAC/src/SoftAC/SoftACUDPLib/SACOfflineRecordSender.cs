@@ -3,6 +3,7 @@ using System.Runtime.InteropServices;
 using com.Dorravo.Leams.UDPFrameworkLib;
 using com.Dorravo.Leams.Util;
 using com.Dorravo.Leams.DataStruct;
+using SoftAC = com.Dorravo.Leams.DataStruct.SoftAC;
 namespace com.Dorravo.Leams.SoftACUDPLib {
     public class SACOfflineRecordSender {
         const int __maxFailedToSendNum = 5;
