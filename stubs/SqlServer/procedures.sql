@@ -1,0 +1,61 @@
+-- LEAMS 的存储过程，写成 SQLite SQL。
+-- 约定：
+--   * 每个存储过程以一行 "PROCEDURE 名称" 开始，到下一个这样的行为止；语句以 ';' 结束。
+--   * 调用者的参数按名绑定：@IP、@Card ...（输出参数也按调用者送来的值绑定）。
+--   * 列名全以 '@' 开头的 SELECT 不返回行，而是把第一行赋给这些参数（没有行时不变）；
+--     其后的语句读到的是新值。输出参数在最后以其最终的值返回给调用者。
+--     不是参数的 '@' 名称就是局部变量。
+--   * 其他 SELECT 的行作为结果集返回。
+--   * GUID 是小写文本，bit 是 0/1，日期时间是 'YYYY-MM-DD HH:MM:SS' 文本。
+
+-- 对象（@Type 0 设备、1 实验室）@Id 的特权卡：管理员的卡号、登录名、密码、姓名
+PROCEDURE spGetAdminCardList
+SELECT u.Card, u.Label, u.Password, u.Name
+FROM AdminCard a JOIN Users u ON u.ID = a.UserID
+WHERE a.ObjectID = @Id AND a.Type = @Type
+ORDER BY u.Card;
+
+-- 按 IP（@UseDHCPCode 时按 DHCP 码）找到设备，输出其使用规则；没有设备或规则时 @IsOK = 0
+PROCEDURE spGetEquipmentRule
+SELECT 0 AS "@IsOK";
+SELECT 1 AS "@IsOK", r.Interval AS "@Interval", r.AutoOff AS "@AutoOff", r.Duration AS "@Duration", r.WarnOff AS "@WarnOff"
+FROM Equipment e JOIN EquipmentRule r ON r.EquipmentID = e.ID
+WHERE CASE WHEN @UseDHCPCode THEN e.DHCPCode = @DHCPCode ELSE e.IP = @IP END;
+
+-- 记录设备电源的开(@PowerStatus 1)/关(0)：设备按 IP（或 DHCP 码），用户按卡号（@UseCardNo 时按文本卡号）；
+-- 设备或用户不明时不记录，@IsOk = 0
+PROCEDURE spSavePowerRecord
+INSERT INTO PowerRecord (EquipmentID, UserID, PowerStatus, OpenID, AppointmentID, IsNew, OpenOperationID, CloseOperationID, RecordTime)
+SELECT e.ID, u.ID, @PowerStatus, @OpenId, @AppointmentId, @IsNew, @OpenOperationId, @CloseOperationId, datetime('now', 'localtime')
+FROM Equipment e, Users u
+WHERE CASE WHEN @UseDHCPCode THEN e.DHCPCode = @DHCPCode ELSE e.IP = @IP END
+  AND CASE WHEN @UseCardNo THEN u.CardNo = @CardNo ELSE u.Card = @Card END;
+SELECT changes() > 0 AS "@IsOk";
+
+-- 同上，记录实验室电源：实验室按其 IP（或 DHCP 码）
+PROCEDURE spSaveLabPowerRecord
+INSERT INTO LabPowerRecord (LabID, UserID, PowerStatus, OpenID, AppointmentID, IsNew, OpenOperationID, CloseOperationID, RecordTime)
+SELECT l.ID, u.ID, @PowerStatus, @OpenId, @AppointmentId, @IsNew, @OpenOperationId, @CloseOperationId, datetime('now', 'localtime')
+FROM Lab l, Users u
+WHERE CASE WHEN @UseDHCPCode THEN l.DHCPCode = @DHCPCode ELSE l.IP = @IP END
+  AND CASE WHEN @UseCardNo THEN u.CardNo = @CardNo ELSE u.Card = @Card END;
+SELECT changes() > 0 AS "@IsOk";
+
+-- 网络电源管理器开启设备：新的使用记录 @NMPEquipmentOperationId（设备不明时不记录）
+PROCEDURE spSaveNMPOpenOperationRecord
+INSERT INTO OperationRecord (ID, EquipmentID, UserID, AppointmentID, OpenTime)
+SELECT @NMPEquipmentOperationId, e.ID, @UserId, @AppointmentId, datetime('now', 'localtime')
+FROM Equipment e WHERE e.ID = @NMPEquipmentId;
+
+-- 远程关闭设备：结束该设备所有未结束的使用记录
+PROCEDURE spSaveNMPRemoteCloseOperationRecord
+UPDATE OperationRecord SET CloseTime = datetime('now', 'localtime'), CloseUserID = @UserId
+WHERE EquipmentID = @NMPEquipmentId AND CloseTime IS NULL;
+
+-- 实验室电脑上的开机：新的使用记录 @OperationId；设备或用户不明、或记录已有时 @IsOk = 0
+PROCEDURE spSaveSoftOpenRecode
+INSERT OR IGNORE INTO OperationRecord (ID, EquipmentID, UserID, AppointmentID, OpenTime)
+SELECT @OperationId, e.ID, u.ID, @AppointmentId, datetime('now', 'localtime')
+FROM Equipment e, Users u
+WHERE e.ID = @EquipmentId AND u.ID = @UserId;
+SELECT changes() > 0 AS "@IsOk";
