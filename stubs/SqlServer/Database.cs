@@ -180,7 +180,7 @@ namespace Leams.Stubs.SqlServer
             return results;
         }
 
-        // GUID 存为小写文本，bit 存为 0/1，日期存为 ISO 文本
+        // GUID 存为小写文本，bit 存为 0/1，日期存为 SQLite datetime() 的文本
         private static object ToSQLite(object value)
         {
             if (value == null)
@@ -190,7 +190,7 @@ namespace Leams.Stubs.SqlServer
             if (value is Guid)
                 return value.ToString();
             if (value is DateTime)
-                return ((DateTime)value).ToString("yyyy-MM-dd HH:mm:ss.fff");
+                return ((DateTime)value).ToString("yyyy-MM-dd HH:mm:ss");
             return value;
         }
     }

@@ -23,3 +23,20 @@ INSERT INTO AdminCard (UserID, ObjectID, Type) VALUES
     ('c0000000-0000-0000-0000-000000000003', 'e0000000-0000-0000-0000-000000000001', 0),
     ('c0000000-0000-0000-0000-000000000003', 'b0000000-0000-0000-0000-000000000001', 1),
     ('c0000000-0000-0000-0000-000000000002', 'b0000000-0000-0000-0000-000000000001', 1);
+
+-- 本机（127.0.0.1）上的实验室电脑：光谱仪
+INSERT INTO Equipment (ID, Name, IP, DHCPCode, LabID) VALUES
+    ('e0000000-0000-0000-0000-000000000004', '光谱仪', '127.0.0.1', 'DHCP-014', 'b0000000-0000-0000-0000-000000000001');
+
+-- 张三有光谱仪的授权；李四现在有预约，王五接着预约；王五管理光谱仪
+INSERT INTO EquipmentAuthorization (EquipmentID, UserID) VALUES
+    ('e0000000-0000-0000-0000-000000000004', 'c0000000-0000-0000-0000-000000000001');
+
+INSERT INTO Appointment (ID, EquipmentID, UserID, BeginTime, EndTime) VALUES
+    ('AP-0001', 'e0000000-0000-0000-0000-000000000004', 'c0000000-0000-0000-0000-000000000002',
+        datetime('now', 'localtime', '-1 hours'), datetime('now', 'localtime', '+2 hours')),
+    ('AP-0002', 'e0000000-0000-0000-0000-000000000004', 'c0000000-0000-0000-0000-000000000003',
+        datetime('now', 'localtime', '+2 hours'), datetime('now', 'localtime', '+3 hours'));
+
+INSERT INTO AdminCard (UserID, ObjectID, Type) VALUES
+    ('c0000000-0000-0000-0000-000000000003', 'e0000000-0000-0000-0000-000000000004', 0);

@@ -59,3 +59,66 @@ SELECT @OperationId, e.ID, u.ID, @AppointmentId, datetime('now', 'localtime')
 FROM Equipment e, Users u
 WHERE e.ID = @EquipmentId AND u.ID = @UserId;
 SELECT changes() > 0 AS "@IsOk";
+
+-- 设备 ID（按 IP）
+PROCEDURE spGetEquipmentIDFromIP
+SELECT 0 AS "@IsOK";
+SELECT ID AS "@EquipmentID", 1 AS "@IsOK" FROM Equipment WHERE IP = @IP;
+
+-- 刷卡开机授权：@Result 1 有预约（可提前 @anticipatingMinutes 分钟）或有授权，2 是设备或其实验室的管理员，0 无权；
+-- 并给出用户名、当前预约，以及该用户在此设备上最近一次使用的项目
+PROCEDURE spCheckOpenAuthorizationAndGetLastProject
+SELECT 0 AS "@Result", '' AS "@UserName", 0 AS "@HasProject", '' AS "@AppointmentID", NULL AS "@EquipmentID", NULL AS "@LabID", NULL AS "@UserID";
+SELECT ID AS "@EquipmentID", LabID AS "@LabID" FROM Equipment WHERE IP = @IP;
+SELECT ID AS "@UserID", Name AS "@UserName" FROM Users WHERE Card = @Card;
+SELECT 1 AS "@Result" FROM EquipmentAuthorization WHERE EquipmentID = @EquipmentID AND UserID = @UserID;
+SELECT 1 AS "@Result", ID AS "@AppointmentID" FROM Appointment
+WHERE EquipmentID = @EquipmentID AND UserID = @UserID
+  AND datetime(BeginTime, '-' || @anticipatingMinutes || ' minutes') <= datetime('now', 'localtime') AND datetime('now', 'localtime') < EndTime;
+SELECT 2 AS "@Result" FROM AdminCard
+WHERE UserID = @UserID AND ((Type = 0 AND ObjectID = @EquipmentID) OR (Type = 1 AND ObjectID = @LabID));
+SELECT CASE @Result WHEN 0 THEN '没有预约或授权' ELSE '' END AS "@Remark";
+SELECT 1 AS "@HasProject", ProjectID AS "@ProjectID", ProjectName AS "@ProjectName", ProjectType AS "@ProjectType"
+FROM OperationRecord WHERE EquipmentID = @EquipmentID AND UserID = @UserID AND ProjectID IS NOT NULL
+ORDER BY OpenTime DESC LIMIT 1;
+
+-- 联机开机：新的使用记录 @OperationID（设备和用户按 IP、卡号）；输出用户名和开机时间
+PROCEDURE spSaveProject
+INSERT INTO OperationRecord (ID, EquipmentID, UserID, AppointmentID, OpenTime, ProjectID, ProjectName, ProjectType)
+SELECT @OperationID, e.ID, u.ID, @AppointmentId, datetime('now', 'localtime'), @ProjectID, @ProjectName, @ProjectType
+FROM Equipment e, Users u WHERE e.IP = @IP AND u.Card = @Card;
+SELECT changes() > 0 AS "@IsOK";
+SELECT u.Name AS "@UserName", r.OpenTime AS "@LogonTime"
+FROM OperationRecord r JOIN Users u ON u.ID = r.UserID WHERE r.ID = @OperationID;
+
+-- 脱机开机的补传：同上，开机时间由电脑控制器给出；已上传的不重复记录
+PROCEDURE spSaveOfflineProject
+INSERT OR IGNORE INTO OperationRecord (ID, EquipmentID, UserID, AppointmentID, OpenTime, ProjectID, ProjectName, ProjectType)
+SELECT @OperationID, e.ID, u.ID, @AppointmentId, @LogonTime, @ProjectID, @ProjectName, @ProjectType
+FROM Equipment e, Users u WHERE e.IP = @IP AND u.Card = @Card;
+SELECT EXISTS (SELECT 1 FROM OperationRecord WHERE ID = @OperationID) AS "@IsOK";
+
+-- 联机关机：结束使用记录 @OperationID，记下关机用户、反馈和送样
+PROCEDURE spSaveFeedback
+UPDATE OperationRecord SET CloseTime = datetime('now', 'localtime'), CloseUserID = (SELECT ID FROM Users WHERE Card = @Card),
+    FeedbackStatus = @FeedbackStatus, FeedbackComments = @FeedbackComments, IsSample = @IsSample, SampleNum = @SampleNum
+WHERE ID = @OperationID AND CloseTime IS NULL
+  AND EquipmentID = (SELECT ID FROM Equipment WHERE IP = @IP);
+SELECT changes() > 0 AS "@IsOK";
+
+-- 脱机关机的补传：同上，关机时间由电脑控制器给出
+PROCEDURE spSaveOfflineFeedback
+UPDATE OperationRecord SET CloseTime = @LogoffTime, CloseUserID = (SELECT ID FROM Users WHERE Card = @Card),
+    FeedbackStatus = @FeedbackStatus, FeedbackComments = @FeedbackComments, IsSample = @IsSample, SampleNum = @SampleNum
+WHERE ID = @OperationID AND EquipmentID = (SELECT ID FROM Equipment WHERE IP = @IP);
+SELECT changes() > 0 AS "@IsOK";
+
+-- 使用记录 @OperationID 的当前预约和设备的下一个预约：@Result 0 无预约，1 无下一个预约，2 有下一个预约
+PROCEDURE spGetCurrentAndNextAppointmentInfo
+SELECT 0 AS "@Result", NULL AS "@EquipmentID";
+SELECT 1 AS "@Result", a.EquipmentID AS "@EquipmentID", a.BeginTime AS "@CurrentAppointmentBeginTime", a.EndTime AS "@CurrentAppointmentEndTime"
+FROM OperationRecord r JOIN Appointment a ON a.ID = r.AppointmentID WHERE r.ID = @OperationID;
+SELECT 2 AS "@Result", u.Name AS "@NextAppointmentUserName", a.BeginTime AS "@NextAppointmentBeginTime", a.EndTime AS "@NextAppointmentEndTime"
+FROM Appointment a JOIN Users u ON u.ID = a.UserID
+WHERE @Result = 1 AND a.EquipmentID = @EquipmentID AND a.BeginTime >= @CurrentAppointmentEndTime
+ORDER BY a.BeginTime LIMIT 1;

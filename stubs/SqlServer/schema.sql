@@ -81,5 +81,28 @@ CREATE TABLE OperationRecord (
     AppointmentID VARCHAR(50),
     OpenTime DATETIME,
     CloseTime DATETIME,
-    CloseUserID UNIQUEIDENTIFIER
+    CloseUserID UNIQUEIDENTIFIER,
+    ProjectID UNIQUEIDENTIFIER,
+    ProjectName NVARCHAR(100),
+    ProjectType INT,
+    FeedbackStatus INT,
+    FeedbackComments NVARCHAR(100),
+    IsSample BIT,
+    SampleNum INT
+);
+
+-- 用户对设备的使用授权
+CREATE TABLE EquipmentAuthorization (
+    EquipmentID UNIQUEIDENTIFIER REFERENCES Equipment(ID),
+    UserID UNIQUEIDENTIFIER REFERENCES Users(ID),
+    PRIMARY KEY (EquipmentID, UserID)
+);
+
+-- 设备的预约
+CREATE TABLE Appointment (
+    ID VARCHAR(50) PRIMARY KEY,
+    EquipmentID UNIQUEIDENTIFIER REFERENCES Equipment(ID),
+    UserID UNIQUEIDENTIFIER REFERENCES Users(ID),
+    BeginTime DATETIME,
+    EndTime DATETIME
 );

@@ -73,6 +73,11 @@ namespace com.Dorravo.Leams.DataStruct
             _time = time._time;
         }
 
+        public void Init(DateTime time)
+        {
+            _time = time;
+        }
+
         public SYSTEMTIME GetAsSystemTime()
         {
             SYSTEMTIME time = new SYSTEMTIME();

@@ -28,6 +28,8 @@ namespace com.Dorravo.Leams.SoftACUDPLib {
 
         bool GetAppointmentInfo(Guid operationId, ref SoftAC.APPOINTMENTINFO appointmentInfo );
         bool GetAdminUserCardReg(string strIP, ushort nextAdminUserCardNo,ref ReplyGetAdminUserCardMaker replyMaker);
+
+        bool GetEquipmentID(string strIP, ref Guid equipmentId);
     }
 
 }

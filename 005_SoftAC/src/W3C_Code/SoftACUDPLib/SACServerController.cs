@@ -48,6 +48,9 @@ namespace com.Dorravo.Leams.SoftACUDPLib
 		public void ProcessDatagram(EndPoint senderHost,byte[] dataBuff,int dataSize)
 		{
 			try{
+				byte[] uniqueCode = new byte[20];
+				int uniqueCodeLen = 0;
+				dataSize = new UniqueCodeServer(null, 0).UnPackHead(dataBuff, dataSize, dataBuff, uniqueCode, 20, ref uniqueCodeLen);
 				byte[] data = new byte[dataSize];
 				//解密数据包，将解密后的数据放入data中
 				int dataLen = EncryptLayer.UnPack(

@@ -72,6 +72,12 @@ namespace com.Dorravo.Leams.SoftACUDPLib
                     //GET预约
                     case 15:
                         return new GetAppointmentCommandProcessor(commandContext);
+                    //GET仪器ID
+                    case 0x1a:
+                        return new GetEquipmentKeyCommandProcessor(commandContext);
+                    //上报登录状态
+                    case 0x1c:
+                        return new SendLogStatusCommandProcessor(commandContext);
 					default:
 						throw new ArgumentException("协议不存在");
 				}
