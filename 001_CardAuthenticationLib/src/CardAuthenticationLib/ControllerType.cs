@@ -22,5 +22,10 @@ namespace com.Dorravo.Leams.CardAuthenticationLib
         /// MD5
         /// </summary>
         MD5,
+
+        /// <summary>
+        /// 路径包含
+        /// </summary>
+        Contains,
     }
 }

@@ -1,5 +1,6 @@
 using com.Dorravo.Leams.CardAuthenticationLib.BLE.Protocol;
 using com.Dorravo.Leams.DataStruct;
+using SoftAC = com.Dorravo.Leams.DataStruct.SoftAC;
 
 namespace com.Dorravo.Leams.CardAuthenticationLib.BLE
 {

@@ -480,7 +480,7 @@ namespace com.Dorravo.Leams.CardAuthenticationLib
                 __config.WaitAnswerTimeout);
             clientController.SetKey(__key, __keyLen);
 
-            bool flag = __remoteControl.GetLogStatus();
+            LogStatus flag = __remoteControl.GetLogStatus();
             clientController.SendLogStatus(flag);
 
             return true;
