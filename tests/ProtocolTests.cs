@@ -13,8 +13,11 @@ namespace Leams.Tests
     /// <summary>
     /// 测试扮演登录宿主：远程控制服务器的电脑和存储
     /// </summary>
-    class HostComputer : IRemoteControlComputer, IRemoteControlServerStore, IRemoteControlOfflineRecordStore
+    class HostComputer : IRemoteControlComputer, IRemoteControlServerStore, IRemoteControlOfflineRecordStore,
+        com.Dorravo.Leams.CardAuthenticationLib.IMessageOut
     {
+        public System.Collections.Generic.List<string> Messages = new System.Collections.Generic.List<string>();
+        public int Logoffs;
         public LOGONINFO Opened;
         public PROJECTINFO OpenedProject;
         public bool IsShutdown;
@@ -24,7 +27,8 @@ namespace Leams.Tests
         public bool RemoteShutdown() { IsShutdown = true; return true; }
         public LogStatus GetLogStatus() { return LogStatus.LOGGEDON; }
         public long GetIPAddress() { return SocketAddr.IPToLong("192.168.3.7"); }
-        public bool RemoteLogoff() { return true; }
+        public bool RemoteLogoff() { Logoffs++; return true; }
+        public void MessageOut(string msg) { lock (Messages) { Messages.Add(msg); } }
         public bool CardRegistry(CARDREGISTRY cards) { Cards = cards; return true; }
         public bool GetCardReg(ref CARDREGISTRY cards) { cards.Init(Cards); return true; }
         public bool AppendAdminUserCard(ushort nextAdminUserCardNo, ushort totalAdminUserCards, byte[] buffer) { return true; }
@@ -44,6 +48,12 @@ namespace Leams.Tests
 
         public static RemoteControlServer StartServer(HostComputer host, int port, byte[] key)
         {
+            return StartServer(host, host, host, port, key);
+        }
+
+        public static RemoteControlServer StartServer(IRemoteControlComputer host, IRemoteControlServerStore store,
+            IRemoteControlOfflineRecordStore offlineStore, int port, byte[] key)
+        {
             ThreadPoolConfig pool = new ThreadPoolConfig();
             pool.Init();
             pool.PoolMaintPeriod = 200;
@@ -51,7 +61,7 @@ namespace Leams.Tests
             config.Init();
             config.AddressToListenOn = SocketAddr.IPToLong("127.0.0.1");
             config.PortToListenOn = port;
-            RemoteControlServer server = new RemoteControlServer(host, host, host, pool, config, key, key == null ? 0 : key.Length);
+            RemoteControlServer server = new RemoteControlServer(host, store, offlineStore, pool, config, key, key == null ? 0 : key.Length);
             server.Start();
             return server;
         }

@@ -57,8 +57,12 @@ namespace com.Dorravo.Leams.UDPFrameworkLib
 
                 using (Socket socket = new Socket(AddressFamily.InterNetwork, SocketType.Dgram, ProtocolType.Udp))
                 {
-                    socket.ReceiveTimeout = _replyTimeout;
                     socket.SendTo(packed, packedLen, SocketFlags.None, new IPEndPoint(IPAddress.Parse(_serverIP), _serverPort));
+                    if (!socket.Poll(_replyTimeout * 1000, SelectMode.SelectRead))
+                    {
+                        Output.OutputLog(String.Format("UdpClient.SendAndWaitResponse() {0}:{1} - no reply", _serverIP, _serverPort));
+                        return false;
+                    }
 
                     byte[] reply = new byte[MaxReplyPackLen];
                     EndPoint from = new IPEndPoint(IPAddress.Any, 0);
