@@ -1,4 +1,5 @@
 using System;
+using System.Data.SqlClient;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
@@ -11,6 +12,7 @@ using com.Dorravo.Leams.CardAuthenticationLib;
 using com.Dorravo.Leams.CardAuthenticationLib.BLE;
 using com.Dorravo.Leams.DataStruct;
 using com.Dorravo.Leams.DataStruct.SoftAC;
+using com.Dorravo.Leams.DB;
 using com.Dorravo.Leams.SoftACUDPLib;
 using Xunit;
 
@@ -23,25 +25,39 @@ namespace Leams.Tests
     public class CardAuthenticationTests
     {
         ServerFixture _server;
-        string _dir = Path.Combine(Path.GetTempPath(), "leams-" + Guid.NewGuid().ToString("N"));
+        string _dir = NewLabComputer();
         TimeBaseLine _timeBaseLine = new TimeBaseLine();
         HostComputer _host = new HostComputer();
 
         public CardAuthenticationTests(ServerFixture server)
         {
             _server = server;
-            Directory.CreateDirectory(_dir);
-            File.Copy(ClientConfig.MdbFileName, Path.Combine(_dir, ClientConfig.MdbFileName));
-            File.Copy(ClientConfig.ConfigFileName, Path.Combine(_dir, ClientConfig.ConfigFileName));
-            DataStorageHepler.connectionString = "Data Source=" + Path.Combine(_dir, ClientConfig.MdbFileName);
             _timeBaseLine.Load();
+        }
+
+        /// <summary>
+        /// 实验室电脑的新文件夹：SoftLite.db 与 welbeVia.config 的副本，DataStorageHepler 指向它
+        /// </summary>
+        public static string NewLabComputer()
+        {
+            string dir = Path.Combine(Path.GetTempPath(), "leams-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(dir);
+            File.Copy(ClientConfig.MdbFileName, Path.Combine(dir, ClientConfig.MdbFileName));
+            File.Copy(ClientConfig.ConfigFileName, Path.Combine(dir, ClientConfig.ConfigFileName));
+            DataStorageHepler.connectionString = "Data Source=" + Path.Combine(dir, ClientConfig.MdbFileName);
+            return dir;
+        }
+
+        public static ClientConfig Config(string dir)
+        {
+            ClientConfig config = new ClientConfig(Path.Combine(dir, ClientConfig.ConfigFileName));
+            Assert.True(config.Load());
+            return config;
         }
 
         ClientConfig Config()
         {
-            ClientConfig config = new ClientConfig(Path.Combine(_dir, ClientConfig.ConfigFileName));
-            Assert.True(config.Load());
-            return config;
+            return Config(_dir);
         }
 
         Client NewClient()
@@ -51,14 +67,14 @@ namespace Leams.Tests
             return client;
         }
 
-        static SystemTime Now(int minutes)
+        public static SystemTime Now(int minutes)
         {
             SystemTime time = new SystemTime();
             time.Init(DateTime.Now.AddMinutes(minutes));
             return time;
         }
 
-        static void WaitFor(Func<bool> condition)
+        public static void WaitFor(Func<bool> condition)
         {
             for (int i = 0; i < 300 && !condition(); i++)
             {
@@ -146,9 +162,10 @@ namespace Leams.Tests
         public void OnAndOffWhileTheServerIsAwayAreCachedAndSentInOrderWhenItReturns()
         {
             Client client = NewClient();
+            _server.Server.Stop();
+            bool isStopped = true;
             try
             {
-                _server.Server.Stop();
                 PROJECTINFO project = new PROJECTINFO();
                 project.Init();
                 LOGONINFO logon = new LOGONINFO();
@@ -161,16 +178,26 @@ namespace Leams.Tests
                 Assert.True(client.RequestOff(10001, logon.operationID, feedback, true, 1));
                 Assert.Equal((byte)Command.COMMAND_ON_OFFLINE, ((byte[])DataStorageHepler.GetCache())[0]);
 
-                // 服务器恢复；每个新缓存的命令都唤醒 ClientCache，发送最早的一条
+                // 服务器恢复；每个新缓存的命令都唤醒 ClientCache，发送最早的一条。
+                // 关机只有在开机已保存后才被服务器接受，否则它会一直留在缓存的最前面
                 _server.Start();
-                client.OffLineOn(10001, Now(0).GetAsSystemTime(), project, Guid.NewGuid());
-                WaitFor(() => ((byte[])DataStorageHepler.GetCache())[0] == (byte)Command.COMMAND_OFF_OFFLINE_WITH_SAMPLE);
-                client.OffLineOn(10001, Now(0).GetAsSystemTime(), project, Guid.NewGuid());
-                WaitFor(() => ((byte[])DataStorageHepler.GetCache())[0] == (byte)Command.COMMAND_ON_OFFLINE);
+                isStopped = false;
+                WaitFor(() =>
+                {
+                    client.OffLineOn(10001, Now(0).GetAsSystemTime(), project, Guid.NewGuid());
+                    Thread.Sleep(200);
+                    return new Accessor<DbTests.OperationRow>().Query(
+                        "SELECT EquipmentID, UserID, AppointmentID, CloseUserID FROM OperationRecord WHERE ID = @Id AND SampleNum = 1",
+                        new SqlParameter("@Id", logon.operationID)).Count == 1;
+                });
             }
             finally
             {
                 client.Stop();
+                if (isStopped)
+                {
+                    _server.Start();
+                }
             }
         }
 

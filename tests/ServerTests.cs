@@ -38,6 +38,7 @@ namespace Leams.Tests
             Settings["MaxThreadsDispatchTimeout"] = "1000";
             Settings["AutoUpdatePort"] = AutoUpdatePort.ToString();
             Settings["GinaFile"] = GinaFile;
+            Settings["OfflineRecordPeriod"] = "3600000";
             Start();
         }
 

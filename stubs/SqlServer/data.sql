@@ -40,3 +40,20 @@ INSERT INTO Appointment (ID, EquipmentID, UserID, BeginTime, EndTime) VALUES
 
 INSERT INTO AdminCard (UserID, ObjectID, Type) VALUES
     ('c0000000-0000-0000-0000-000000000003', 'e0000000-0000-0000-0000-000000000004', 0);
+
+-- 光谱仪的离线授权记录：张三（FlagID 1）；李四的（FlagID 2）已撤销，要从电脑控制器删除；
+-- 另有 40 位用户（卡号 40001 起）的，一个数据包放不下
+INSERT INTO OfflineRecord (ID, EquipmentID, UserID, StartDate, EndDate, FlagID, IsDeleted) VALUES
+    ('f0000000-0000-0000-0000-000000000001', 'e0000000-0000-0000-0000-000000000004', 'c0000000-0000-0000-0000-000000000001',
+        datetime('now', 'localtime', '-1 hours'), datetime('now', 'localtime', '+8 hours'), 1, 0),
+    ('f0000000-0000-0000-0000-000000000002', 'e0000000-0000-0000-0000-000000000004', 'c0000000-0000-0000-0000-000000000002',
+        datetime('now', 'localtime', '-1 hours'), datetime('now', 'localtime', '+8 hours'), 2, 1);
+
+WITH RECURSIVE n(i) AS (SELECT 1 UNION ALL SELECT i + 1 FROM n WHERE i < 40)
+INSERT INTO Users (ID, Card, CardNo, Label, Name, Password)
+SELECT printf('d0000000-0000-0000-0000-%012d', i), 40000 + i, 'D' || (40000 + i), 'user' || i, '用户' || i, '' FROM n;
+
+INSERT INTO OfflineRecord (ID, EquipmentID, UserID, StartDate, EndDate, FlagID)
+SELECT printf('f1000000-0000-0000-0000-%012d', Card - 40000), 'e0000000-0000-0000-0000-000000000004', ID,
+    datetime('now', 'localtime', '-1 hours'), datetime('now', 'localtime', '+8 hours'), 1
+FROM Users WHERE Card > 40000;

@@ -122,3 +122,29 @@ SELECT 2 AS "@Result", u.Name AS "@NextAppointmentUserName", a.BeginTime AS "@Ne
 FROM Appointment a JOIN Users u ON u.ID = a.UserID
 WHERE @Result = 1 AND a.EquipmentID = @EquipmentID AND a.BeginTime >= @CurrentAppointmentEndTime
 ORDER BY a.BeginTime LIMIT 1;
+
+-- 下一个有未推送离线授权记录的设备控制器：@Result 0 没有
+PROCEDURE spGetNextNeedUpdateOfflineRecordEquipmentController
+SELECT 0 AS "@Result";
+SELECT 1 AS "@Result", e.ID AS "@ControllerID", e.ControllerType AS "@ControllerType", e.IP AS "@IP", e.Name AS "@Name"
+FROM Equipment e WHERE EXISTS (SELECT 1 FROM OfflineRecord r WHERE r.EquipmentID = e.ID AND r.IsUpdated = 0)
+ORDER BY e.IP LIMIT 1;
+
+-- 控制器（按 IP 和类型）未推送的离线授权记录，取出即记为已推送
+PROCEDURE spGetUnupdatedOfflineRecordByIp
+SELECT r.ID, r.EquipmentID, r.UserID, e.IP, u.Card, u.Name AS UserName, r.StartDate, r.EndDate, r.FlagID, e.ControllerType,
+    (SELECT COUNT(*) FROM OfflineRecord o WHERE o.EquipmentID = r.EquipmentID AND o.UserID = r.UserID AND o.IsDeleted = 0) AS OfflineRecordNum
+FROM OfflineRecord r JOIN Equipment e ON e.ID = r.EquipmentID JOIN Users u ON u.ID = r.UserID
+WHERE e.IP = @IP AND e.ControllerType = @ControllerType AND r.IsUpdated = 0 AND r.IsDeleted = 0
+ORDER BY u.Card;
+UPDATE OfflineRecord SET IsUpdated = 1
+WHERE IsUpdated = 0 AND IsDeleted = 0 AND EquipmentID IN (SELECT ID FROM Equipment WHERE IP = @IP AND ControllerType = @ControllerType);
+
+-- 控制器未推送的删除，取出即记为已推送
+PROCEDURE spGetUnupdatedDeleteOfflineRecordByIp
+SELECT r.ID, r.EquipmentID, r.UserID, e.IP, u.Card, r.FlagID, e.ControllerType
+FROM OfflineRecord r JOIN Equipment e ON e.ID = r.EquipmentID JOIN Users u ON u.ID = r.UserID
+WHERE e.IP = @IP AND e.ControllerType = @ControllerType AND r.IsUpdated = 0 AND r.IsDeleted = 1
+ORDER BY u.Card;
+UPDATE OfflineRecord SET IsUpdated = 1
+WHERE IsUpdated = 0 AND IsDeleted = 1 AND EquipmentID IN (SELECT ID FROM Equipment WHERE IP = @IP AND ControllerType = @ControllerType);

@@ -15,7 +15,8 @@ CREATE TABLE Equipment (
     Name NVARCHAR(100),
     IP VARCHAR(20),
     DHCPCode VARCHAR(20),
-    LabID UNIQUEIDENTIFIER REFERENCES Lab(ID)
+    LabID UNIQUEIDENTIFIER REFERENCES Lab(ID),
+    ControllerType INT DEFAULT 1
 );
 
 -- 设备的使用规则（分钟）
@@ -105,4 +106,16 @@ CREATE TABLE Appointment (
     UserID UNIQUEIDENTIFIER REFERENCES Users(ID),
     BeginTime DATETIME,
     EndTime DATETIME
+);
+
+-- 推送到设备电脑控制器的离线授权记录；IsDeleted 的要从控制器删除；IsUpdated 表示已推送
+CREATE TABLE OfflineRecord (
+    ID UNIQUEIDENTIFIER PRIMARY KEY,
+    EquipmentID UNIQUEIDENTIFIER REFERENCES Equipment(ID),
+    UserID UNIQUEIDENTIFIER REFERENCES Users(ID),
+    StartDate DATETIME,
+    EndDate DATETIME,
+    FlagID INT,
+    IsDeleted BIT DEFAULT 0,
+    IsUpdated BIT DEFAULT 0
 );

@@ -10,13 +10,14 @@ using com.Dorravo.Leams.Util;
 namespace com.Dorravo.Leams.EquipmentControllerService
 {
     /// <summary>
-    /// LEAMS服务器：应答电脑控制器的SAC命令，提供GINA更新文件
+    /// LEAMS服务器：应答电脑控制器的SAC命令，提供GINA更新文件，推送离线授权记录
     /// </summary>
     public class LeamsServer
     {
         private NameValueCollection __settings;
         private UdpListener __sacListener;
         private UdpListener __autoUpdateListener;
+        private SACOfflineRecordServer __offlineRecordServer;
 
         public LeamsServer(NameValueCollection settings)
         {
@@ -57,6 +58,8 @@ namespace com.Dorravo.Leams.EquipmentControllerService
                 new SACServerController(store, new ServerMessageOut()));
             __autoUpdateListener = new UdpListener(new IPEndPoint(IPAddress.Parse(address), Setting("AutoUpdatePort")), serverConfig, threadPoolConfig,
                 new AutoUpdateServerController(ginaFile));
+            __offlineRecordServer = new SACOfflineRecordServer(Setting("OfflineRecordPeriod"));
+            __offlineRecordServer.Start();
 
             Output.OutputLog(String.Format("LeamsServer.Start() - SAC {0}:{1}, AutoUpdate {0}:{2}", address, __settings["PortToListenOn"], __settings["AutoUpdatePort"]));
             Output.EventLog(EventLogEntryType.Information, ICEvents.C_SRV_START_EVENT, "");
@@ -67,6 +70,7 @@ namespace com.Dorravo.Leams.EquipmentControllerService
         {
             __sacListener.Stop();
             __autoUpdateListener.Stop();
+            __offlineRecordServer.Stop();
             Output.OutputLog("LeamsServer.Stop()");
             Output.EventLog(EventLogEntryType.Information, ICEvents.C_SRV_STOP_EVENT, "");
         }

@@ -122,7 +122,7 @@ namespace com.Dorravo.Leams.SoftACUDPLib
                 processor.ProcessDatagram(recvData, nCmdLen);
                 if (processor.ReplyBuffer != null)
                 {
-                    SendReplyPacket(processor.Sender, processor.ReplyBuffer, processor.ReplyBufferLength);
+                    SendReplyPacket(processor.Sender, processor.ReplyBuffer, processor.ReplyBufferLength, nKeyLen);
                 }
 
             }
@@ -138,8 +138,9 @@ namespace com.Dorravo.Leams.SoftACUDPLib
         /// <param name="target">发送到的端点</param>
         /// <param name="cmd">应答数据缓冲区</param>
         /// <param name="cmdLen">应答数据缓冲区大小</param>
+        /// <param name="nKeyLen">请求所带安全头Key的长度（0 则应答不加安全头）</param>
         /// <returns>成功OK/失败NG</returns>
-        private bool SendReplyPacket(EndPoint target, byte[] cmd, int cmdLen)
+        private bool SendReplyPacket(EndPoint target, byte[] cmd, int cmdLen, int nKeyLen)
         {
             try
             {
@@ -153,7 +154,7 @@ namespace com.Dorravo.Leams.SoftACUDPLib
 			    
 			    // 加安全报头
                 byte[] packedBuff1 = new byte[1024];
-                int packedBuffLen1 = __uniqueCodeServer.PackHead(__uniqueCodeServer.Key, __uniqueCodeServer.KeyLen, packedBuff, packedBuffLen, packedBuff1, 1024);
+                int packedBuffLen1 = __uniqueCodeServer.PackHead(__uniqueCodeServer.Key, nKeyLen, packedBuff, packedBuffLen, packedBuff1, 1024);
                 if (packedBuffLen1 <= 0)
                 {
                     return false;
