@@ -74,7 +74,7 @@ namespace Leams.Tests
             return time;
         }
 
-        public static void WaitFor(Func<bool> condition)
+        internal static void WaitFor(Func<bool> condition)
         {
             for (int i = 0; i < 300 && !condition(); i++)
             {
