@@ -5,6 +5,7 @@ using System.IO;
 using System.Text;
 using com.Dorravo.Leams.DataStruct;
 using com.Dorravo.Leams.DataStruct.SoftAC;
+using com.Dorravo.Leams.DB;
 using com.Dorravo.Leams.EquipmentControllerService;
 using com.Dorravo.Leams.SoftACUDPLib;
 using com.Dorravo.Leams.UDPFrameworkLib;
@@ -87,6 +88,21 @@ namespace Leams.Tests
         }
 
         [Fact]
+        public void ServerDoesNotStartWithoutItsDatabase()
+        {
+            NameValueCollection settings = new NameValueCollection(_server.Settings);
+            settings["DbConnectionString"] = "Data Source=127.0.0.1," + HostComputer.FreeUdpPort() + ";User ID=leams;Password=leams;Connect Timeout=2";
+            try
+            {
+                Assert.False(new LeamsServer(settings).Start());
+            }
+            finally
+            {
+                CommonDbHelper.DbConnectionString = _server.Settings["DbConnectionString"];
+            }
+        }
+
+        [Fact]
         public void CardAuthenticationIsGrantedByAuthorizationOrAppointmentAndRefusedOtherwise()
         {
             ClientController client = _server.Client();
@@ -122,7 +138,7 @@ namespace Leams.Tests
         }
 
         [Fact]
-        public void OnThenOffWithSampleIsRecordedAndItsProjectComesBackAsTheLastProject()
+        public void OnThenOffIsRecordedOnceAndItsProjectComesBackAsTheLastProject()
         {
             ClientController client = _server.Client();
             PROJECTINFO project = Project("光谱测定", "");
@@ -137,7 +153,7 @@ namespace Leams.Tests
             FEEDBACK feedback = new FEEDBACK();
             feedback.Init();
             feedback.comments = "正常";
-            Assert.True(client.RequestOff(10001, logon.operationID, feedback, true, 3));
+            Assert.True(client.RequestOff(10001, logon.operationID, feedback));
             Assert.False(client.RequestOff(10001, logon.operationID, feedback, true, 3));
 
             USERINFO user = new USERINFO();
