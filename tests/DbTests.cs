@@ -12,6 +12,8 @@ namespace Leams.Tests
 {
     // 存储过程层对 SQL Server 替身（stubs/SqlServer，装入 stubs/SqlServer/data.sql）的调用；
     // 连接字符串来自环境变量 LEAMS_DB_CONNECTION（.ci/run 设置）
+    // 与 LEAMS 服务器的测试同一集合：它们也设置 CommonDbHelper.DbConnectionString
+    [Collection("LEAMS server")]
     public class DbTests
     {
         static readonly Guid Lab = new Guid("b0000000-0000-0000-0000-000000000001");
