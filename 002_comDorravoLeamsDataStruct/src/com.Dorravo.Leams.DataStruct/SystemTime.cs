@@ -46,11 +46,6 @@ namespace com.Dorravo.Leams.DataStruct
             Init(time);
         }
 
-        public SystemTime(SystemTime time)
-        {
-            Init(time);
-        }
-
         public void GetLocalTime()
         {
             _time = DateTime.Now;
