@@ -1,5 +1,6 @@
 using System;
 using System.Text;
+using System.Threading;
 using com.Dorravo.Leams.CardAuthenticationLib;
 using com.Dorravo.Leams.DB;
 using com.Dorravo.Leams.EquipmentControllerService;
@@ -29,14 +30,16 @@ namespace Leams.Tests
             ClientOfflineRecordCache records = new ClientOfflineRecordCache(timeBaseLine);
             records.AddOfflineRecord(10002, "李四", CardAuthenticationTests.Now(-60), CardAuthenticationTests.Now(60), 2);
             byte[] key = Encoding.ASCII.GetBytes("LAB-301");
-            RemoteControlServer labComputer = HostComputer.StartServer(new HostComputer(), CardAuthenticationTests.Config(dir), records, 5104, key);
             SACOfflineRecordServer loop = new SACOfflineRecordServer(100);
             loop.Start();
+            RemoteControlServer labComputer = null;
             try
             {
-                CardAuthenticationTests.WaitFor(() => records.CheckAuthorization(40040) && !records.CheckAuthorization(10002));
-                Assert.True(records.CheckAuthorization(10001));
-                Assert.True(records.CheckAuthorization(40001));
+                // 实验室电脑开机前的几个周期推送失败，以后的周期重发
+                Thread.Sleep(1000);
+                labComputer = HostComputer.StartServer(new HostComputer(), CardAuthenticationTests.Config(dir), records, 5104, key);
+                CardAuthenticationTests.WaitFor(() => records.CheckAuthorization(10001) && records.CheckAuthorization(40001)
+                    && records.CheckAuthorization(40040) && !records.CheckAuthorization(10002));
 
                 SACOfflineRecordSender sender = new SACOfflineRecordSender();
                 bool isSended = false;
@@ -49,7 +52,10 @@ namespace Leams.Tests
             finally
             {
                 loop.Stop();
-                labComputer.Stop();
+                if (labComputer != null)
+                {
+                    labComputer.Stop();
+                }
             }
         }
     }

@@ -148,3 +148,10 @@ WHERE e.IP = @IP AND e.ControllerType = @ControllerType AND r.IsUpdated = 0 AND 
 ORDER BY u.Card;
 UPDATE OfflineRecord SET IsUpdated = 1
 WHERE IsUpdated = 0 AND IsDeleted = 1 AND EquipmentID IN (SELECT ID FROM Equipment WHERE IP = @IP AND ControllerType = @ControllerType);
+
+-- 控制器（按 IP 和类型）推送失败：其离线授权记录（含删除）记为未推送，下个周期重发；@Result 1 有此设备，0 没有
+PROCEDURE spSetNeedUpdateOfflineRecordControllerByIp
+UPDATE OfflineRecord SET IsUpdated = 0
+WHERE EquipmentID IN (SELECT ID FROM Equipment WHERE IP = @IP AND ControllerType = @ControllerType);
+SELECT 0 AS "@Result", NULL AS "@ControllerId";
+SELECT 1 AS "@Result", ID AS "@ControllerId" FROM Equipment WHERE IP = @IP AND ControllerType = @ControllerType;

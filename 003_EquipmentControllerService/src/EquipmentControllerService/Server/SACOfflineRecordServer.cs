@@ -52,8 +52,10 @@ namespace com.Dorravo.Leams.EquipmentControllerService
         {
             bool isSended = false;
             bool isSuccessed = false;
+            List<GetNextNeedUpdateOfflineRecordEquipmentController> failedControllers = new List<GetNextNeedUpdateOfflineRecordEquipmentController>();
             while (true)
             {
+                bool isFailed = false;
                 Accessor<GetNextNeedUpdateOfflineRecordEquipmentController> controller = new Accessor<GetNextNeedUpdateOfflineRecordEquipmentController>();
                 controller.ExecuteProcedure();
                 if (controller.Data.Result == 0)
@@ -70,8 +72,10 @@ namespace com.Dorravo.Leams.EquipmentControllerService
                 {
                     __sender.AddOfflineRecord(equipmentId, ip, (uint)record.Card, record.UserName,
                         ToSystemTime(record.StartDate), ToSystemTime(record.EndDate), (uint)record.FlagId, ref isSended, ref isSuccessed);
+                    isFailed |= isSended && !isSuccessed;
                 }
                 __sender.SendOfflineRecord(ref isSended, ref isSuccessed);
+                isFailed |= isSended && !isSuccessed;
 
                 Accessor<GetUnupdatedDeleteOfflineRecordByIP> deletes = new Accessor<GetUnupdatedDeleteOfflineRecordByIP>();
                 deletes.Data.ParamIP = ip;
@@ -79,8 +83,23 @@ namespace com.Dorravo.Leams.EquipmentControllerService
                 foreach (GetUnupdatedDeleteOfflineRecordByIP record in deletes.ExecuteProcedure() ?? new List<GetUnupdatedDeleteOfflineRecordByIP>())
                 {
                     __sender.AddDeleteOfflineReocrd(equipmentId, ip, (uint)record.Card, (uint)record.FlagId, ref isSended, ref isSuccessed);
+                    isFailed |= isSended && !isSuccessed;
                 }
                 __sender.SendDeleteOfflineRecord(ref isSended, ref isSuccessed);
+                isFailed |= isSended && !isSuccessed;
+                if (isFailed)
+                {
+                    failedControllers.Add(controller.Data);
+                }
+            }
+            foreach (GetNextNeedUpdateOfflineRecordEquipmentController failedController in failedControllers)
+            {
+                //发送失败的控制器，下个周期重新推送其离线授权记录
+                Accessor<SetNeedUpdateOfflineRecordControllerByIP> needUpdate = new Accessor<SetNeedUpdateOfflineRecordControllerByIP>();
+                needUpdate.Data.IP = failedController.IP;
+                needUpdate.Data.ControllerType = failedController.ControllerType;
+                needUpdate.ExecuteProcedure();
+                Output.OutputLog(String.Format("SACOfflineRecordServer.SendOfflineRecords() - 离线授权记录发送失败，下个周期重发:{0}", failedController.IP));
             }
         }
 
