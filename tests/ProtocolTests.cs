@@ -2,6 +2,8 @@ using System;
 using System.Net;
 using System.Net.Sockets;
 using System.Text;
+using System.Threading;
+using System.Threading.Tasks;
 using com.Dorravo.Leams.DataStruct.SoftAC;
 using com.Dorravo.Leams.SoftACUDPLib;
 using com.Dorravo.Leams.UDPFrameworkLib;
@@ -126,7 +128,42 @@ namespace Leams.Tests
                 RemoteControllerClient other = new RemoteControllerClient("127.0.0.1", port, 1000);
                 byte[] otherKey = Encoding.ASCII.GetBytes("LAB-302");
                 other.SetKey(otherKey, otherKey.Length);
-                Assert.Equal(0, other.GetLogStatus());
+                Assert.Equal(255, other.GetLogStatus());
+
+                // 清除密钥后可以再设
+                other.SetKey(null, 0);
+                other.SetKey(key, key.Length);
+                Assert.Equal((int)LogStatus.LOGGEDON, other.GetLogStatus());
+            }
+            finally
+            {
+                server.Stop();
+            }
+        }
+
+        // 开机在宿主里等着时，另一台电脑的请求由池中另一个线程处理；两个应答各回到自己的发送方
+        class SlowOpenComputer : HostComputer, IRemoteControlComputer
+        {
+            public ManualResetEvent Opening = new ManualResetEvent(false);
+            public ManualResetEvent Release = new ManualResetEvent(false);
+            public new bool RemoteOpen(LOGONINFO loginfo, PROJECTINFO projectInfo) { Opening.Set(); return Release.WaitOne(3000); }
+        }
+
+        [Fact]
+        public async Task RequestsFromTwoSendersAtOnceAreEachAnsweredToTheirSender()
+        {
+            SlowOpenComputer host = new SlowOpenComputer();
+            int port = HostComputer.FreeUdpPort();
+            RemoteControlServer server = HostComputer.StartServer(host, host, host, port, null);
+            try
+            {
+                LOGONINFO logon = new LOGONINFO();
+                logon.Init();
+                Task<bool> open = Task.Run(() => new RemoteControllerClient("127.0.0.1", port, 4000).Open(logon, "A-1001"));
+                Assert.True(host.Opening.WaitOne(3000));
+                Assert.Equal((int)LogStatus.LOGGEDON, new RemoteControllerClient("127.0.0.1", port, 2000).GetLogStatus());
+                host.Release.Set();
+                Assert.True(await open);
             }
             finally
             {

@@ -43,6 +43,10 @@ namespace com.Dorravo.Leams.SoftACUDPLib
                                     break;
                                 }
                             }
+                            if (!String.IsNullOrEmpty(_localIP))
+                            {
+                                break;
+                            }
                         }
                     }
                     catch (Exception ex)

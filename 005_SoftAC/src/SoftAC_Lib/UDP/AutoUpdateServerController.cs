@@ -57,10 +57,12 @@ namespace com.Dorravo.Leams.SoftACUDPLib
                 byte command = readBuff[0];
 
                 // 2. 具体业务处理
-                // 2.1 将目标地址填入命令处理上下文
-                _commandContext.SetSenderEndPoint(senderHost);
+                // 2.1 将目标地址填入命令处理上下文（每个数据报一个，池中线程同时处理时发送方不会互相覆盖）
+                CommandContext commandContext = new CommandContext();
+                commandContext.SetConfig(_filePath);
+                commandContext.SetSenderEndPoint(senderHost);
                 // 2.2 创建命令处理器
-                CommandProcessor processor = _cmdProcessFactory.CreateCmdProcessor(command, _commandContext);
+                CommandProcessor processor = _cmdProcessFactory.CreateCmdProcessor(command, commandContext);
                 // 2.3 处理数据 - 填入需要发送的数据，若不需要发送则ReplyBuffer为null
                 processor.ProcessDatagram(readBuff, n);
 
@@ -94,8 +96,10 @@ namespace com.Dorravo.Leams.SoftACUDPLib
                 if (0 == outLen)
                     return false;
                 // 侦听端口
-                Socket sData = new Socket(AddressFamily.InterNetwork, SocketType.Dgram, ProtocolType.Udp);
-                sData.SendTo(packed, outLen, SocketFlags.None, target);
+                using (Socket sData = new Socket(AddressFamily.InterNetwork, SocketType.Dgram, ProtocolType.Udp))
+                {
+                    sData.SendTo(packed, outLen, SocketFlags.None, target);
+                }
                 Output.OutputLog(String.Format("AutoUpdateServerController.SendReplyPacket() **** 发送数据报成功！ => {0}", target.ToString()));
 
                 return true;

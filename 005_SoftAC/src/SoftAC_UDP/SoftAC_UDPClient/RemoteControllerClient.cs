@@ -144,10 +144,10 @@ namespace com.Dorravo.Leams.SoftACUDPLib
             byte[] recvBuf = StructConvert.StructToBytes(replyCmd);
             if (!SendAndWaitResponse(toSendBuf, toSendBuf.Length, recvBuf, recvBuf.Length))
             {
-                return 0;
+                return 255;
             }
             replyCmd = (REPLY_CMD_GET_LOGSTATUS)StructConvert.BytesToStruct(recvBuf, replyCmd.GetType());
-            if (replyCmd.reply == 254) { return 0; }
+            if (replyCmd.reply == 254) { return 255; }
             Output.OutputLog(string.Format("RemoteControllerClient.GetLogStatus() Received - {0}", CommandStructDump.Dump(replyCmd)));
             return replyCmd.status;
         }

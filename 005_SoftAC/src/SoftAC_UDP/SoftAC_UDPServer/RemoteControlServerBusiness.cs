@@ -113,11 +113,13 @@ namespace com.Dorravo.Leams.SoftACUDPLib
                     Output.OutputLog(string.Format("RemoteControlServerBusiness.ProcessDatagram() - CDatagram::UnPack() failed! {0}", senderHost.ToString()));
                     return;
                 }
-                //设置上下文
+                //设置上下文（每个数据报一个，池中线程同时处理时发送方不会互相覆盖）
                 byte bCmd = recvData[0];
-                __commandContext.SetSenderEndPoint(senderHost);
+                CommandContext commandContext = new CommandContext();
+                commandContext.SetConfig(__store, __remoteController, __offlineStore);
+                commandContext.SetSenderEndPoint(senderHost);
                 //创建一个处理对象
-                CommandProcessor processor = __cmdProcessFactory.CreateCmdProcessor(bCmd, __commandContext);
+                CommandProcessor processor = __cmdProcessFactory.CreateCmdProcessor(bCmd, commandContext);
                 //处理命令
                 processor.ProcessDatagram(recvData, nCmdLen);
                 if (processor.ReplyBuffer != null)
@@ -166,11 +168,13 @@ namespace com.Dorravo.Leams.SoftACUDPLib
                 }
                 else
                 {
-                    Socket socketSendTo = new Socket(AddressFamily.InterNetwork,
+                    using (Socket socketSendTo = new Socket(AddressFamily.InterNetwork,
                                             SocketType.Dgram,
-                                            ProtocolType.Udp);
-                    //发送数据包.
-                    socketSendTo.SendTo(packedBuff1, packedBuffLen1, SocketFlags.None, target);
+                                            ProtocolType.Udp))
+                    {
+                        //发送数据包.
+                        socketSendTo.SendTo(packedBuff1, packedBuffLen1, SocketFlags.None, target);
+                    }
                 }
                 Output.OutputLog(string.Format("RemoteControlServerBusiness.SendReplyPacket() **** 发送数据报成功！ => {0}", target.ToString()));
                     

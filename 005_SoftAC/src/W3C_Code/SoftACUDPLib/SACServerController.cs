@@ -75,9 +75,11 @@ namespace com.Dorravo.Leams.SoftACUDPLib
 					return;
 				}
 				byte cmd = data[0];
-				//生成命令对象
-				this._commandContext.SetSenderEndPoint(senderHost);
-				CommandProcessor process = this._cmdProcessFactory.CreateCmdProcessor(cmd,this._commandContext);
+				//生成命令对象（每个数据报一个上下文，池中线程同时处理时发送方不会互相覆盖）
+				CommandContext commandContext = new CommandContext();
+				commandContext.SetConfig(this._store);
+				commandContext.SetSenderEndPoint(senderHost);
+				CommandProcessor process = this._cmdProcessFactory.CreateCmdProcessor(cmd,commandContext);
 				process.ProcessDatagram(data,dataLen);
 				//生成回应内容给调用者
 				if (process.ReplyBuffer != null)

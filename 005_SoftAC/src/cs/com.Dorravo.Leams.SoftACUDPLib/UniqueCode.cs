@@ -35,6 +35,7 @@ namespace com.Dorravo.Leams.SoftACUDPLib
                 {
                     __nKeyLen = 20;
                 }
+                __pKey = new byte[20];
                 Array.Copy(pKey, __pKey, __nKeyLen);
             }
         }
