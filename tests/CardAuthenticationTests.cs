@@ -98,14 +98,26 @@ namespace Leams.Tests
             cards.Init();
             cards.cards[0] = 20001;
             Assert.True(config.CardRegistry(cards));
-            byte[] admins = Encoding.UTF8.GetBytes("\0\0\0\0wangwu\0secret\0");
+            byte[] admins = Encoding.UTF8.GetBytes("\0\0\0\0wangwu\0secret\0\0\0\0\0R&D <lab>\0a\"b'c\0");
             Array.Copy(BitConverter.GetBytes(20001u), admins, 4);
-            Assert.True(config.AppendAdminUserCard(0, 1, admins));
+            Array.Copy(BitConverter.GetBytes(20002u), 0, admins, 18, 4);
+            Assert.True(config.AppendAdminUserCard(0, 2, admins));
 
             ClientConfig reread = Config();
             Assert.Equal(cards.cards, reread.Cards.cards);
             Assert.Equal("wangwu", reread.AdminUserCards.cards[0].userName);
             Assert.Equal("secret", reread.AdminUserCards.cards[0].password);
+            Assert.Equal("R&D <lab>", reread.AdminUserCards.cards[1].userName);
+            Assert.Equal("a\"b'c", reread.AdminUserCards.cards[1].password);
+
+            // 设置的用户卡列表是副本：调用者清空自己的列表不影响配置
+            UserCards users = new UserCards();
+            users.Add(10001, "张三");
+            Assert.True(config.SetUserCrads(users));
+            users.Clear();
+            UserCards listed = new UserCards();
+            Assert.True(config.GetUserCrads(listed));
+            Assert.Equal("张三", listed.UserCardList[10001]);
             Assert.Equal(5103, reread.ServerPort);
         }
 
@@ -161,6 +173,8 @@ namespace Leams.Tests
         [Fact]
         public void OnAndOffWhileTheServerIsAwayAreCachedAndSentInOrderWhenItReturns()
         {
+            // 无法发送的记录（未知命令码）不挡住后面的记录
+            Assert.True(DataStorageHepler.SetCache(new byte[] { 0xEE, 1, 2 }));
             Client client = NewClient();
             _server.Server.Stop();
             bool isStopped = true;
@@ -348,6 +362,14 @@ namespace Leams.Tests
             int[] processIds;
             DateTime[] processTimes;
             ipc.ControllerProcess(out processIds, out processTimes);
+            ipc.ControllerProcess(out processIds, out processTimes);
+            Assert.Single(processIds, me.Id);
+
+            // 按MD5认出正在运行的程序文件
+            string md5 = BitConverter.ToString(System.Security.Cryptography.MD5.Create().ComputeHash(File.ReadAllBytes(me.MainModule.FileName))).Replace("-", "").ToLower();
+            IpcService byMd5 = new IpcService();
+            byMd5.SetController(new[] { new Controller { ControllerType = ControllerType.MD5, File = md5 } });
+            byMd5.ControllerProcess(out processIds, out processTimes);
             Assert.Contains(me.Id, processIds);
         }
 

@@ -16,7 +16,7 @@ namespace com.Dorravo.Leams.CardAuthenticationLib
         /// <returns>MD5值</returns>
         public static string GetMD5HashFromFile(string fileName)
         {
-            FileStream file = new FileStream(fileName, System.IO.FileMode.Open);
+            FileStream file = new FileStream(fileName, System.IO.FileMode.Open, FileAccess.Read, FileShare.ReadWrite);
             MD5 md5 = new MD5CryptoServiceProvider();
             byte[] retVal = md5.ComputeHash(file);
             file.Close();

@@ -238,7 +238,7 @@ namespace com.Dorravo.Leams.CardAuthenticationLib
 
             byte[] data = (byte[])dataObj;
             if (data.Length < 1)
-                return dataBlockLen;
+                return DataStorageHepler.DeleteFirstCacheBlock() > 0 ? ReadDataBlock(fs, fileSize, dataBuffer, bufferLen) : 0;
 
             switch (data[0])
             {
@@ -256,13 +256,14 @@ namespace com.Dorravo.Leams.CardAuthenticationLib
 
                 default:
                     Output.OutputLog(String.Format("ClientCache.ReadDataBlock() - Illegal Command Code - {0}", data[0]));
-                    return dataBlockLen;
+                    //无法发送的记录删除，读下一条
+                    return DataStorageHepler.DeleteFirstCacheBlock() > 0 ? ReadDataBlock(fs, fileSize, dataBuffer, bufferLen) : 0;
             }
 
             if (data.Length < dataBlockLen || data.Length > bufferLen)
             {
                 Output.OutputLog(String.Format("ClientCache.ReadDataBlock() - Command Length Error - {0}", data[0]));
-                return 0;
+                return DataStorageHepler.DeleteFirstCacheBlock() > 0 ? ReadDataBlock(fs, fileSize, dataBuffer, bufferLen) : 0;
             }
 
             Array.Copy(data, dataBuffer, dataBlockLen);

@@ -914,14 +914,14 @@ namespace com.Dorravo.Leams.CardAuthenticationLib
             xml.AppendFormat("\t<UserCrads>\r\n");
             foreach (uint card in __userCards.UserCardList.Keys)
             {
-                xml.AppendFormat("\t\t<User card=\"{0}\" name=\"{1}\" />\r\n", card, __userCards.UserCardList[card]);
+                xml.AppendFormat("\t\t<User card=\"{0}\" name=\"{1}\" />\r\n", card, System.Security.SecurityElement.Escape(__userCards.UserCardList[card]));
             }
             xml.AppendFormat("\t</UserCrads>\r\n");
             xml.Append("\t<AdminUserCards>\r\n");
             for (int j = 0; j < __adminUserCards.cards.Length; j++)
             {
                 if (__adminUserCards.cards[j].card == 0) break;
-                xml.AppendFormat("\t\t<Admin card=\"{0}\" name=\"{1}\" password=\"{2}\" />\r\n", __adminUserCards.cards[j].card, __adminUserCards.cards[j].userName, __adminUserCards.cards[j].password);
+                xml.AppendFormat("\t\t<Admin card=\"{0}\" name=\"{1}\" password=\"{2}\" />\r\n", __adminUserCards.cards[j].card, System.Security.SecurityElement.Escape(__adminUserCards.cards[j].userName), System.Security.SecurityElement.Escape(__adminUserCards.cards[j].password));
             }
             xml.Append("\t</AdminUserCards>\r\n");
             xml.AppendFormat("\t<UniqueCode use=\"{0}\" value=\"{1}\" />\r\n", this.UseDHCP ? 1 : 0, this.DHCPCodeArrayString);

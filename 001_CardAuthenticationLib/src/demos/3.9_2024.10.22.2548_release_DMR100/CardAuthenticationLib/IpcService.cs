@@ -70,6 +70,13 @@ namespace com.Dorravo.Leams.CardAuthenticationLib
             {
                 List<int> processIDs = new List<int>(_controllerProcess);
                 List<DateTime> processTimes = new List<DateTime>(_controllerProcessTime);
+                for (int i = 0; i < processIDs.Count; i++)
+                {
+                    if (processIDs[i] == processID && processTimes[i] == startTime)
+                    {
+                        return;
+                    }
+                }
                 processIDs.Add(processID);
                 processTimes.Add(startTime);
                 _controllerProcess = processIDs.ToArray();
@@ -124,7 +131,7 @@ namespace com.Dorravo.Leams.CardAuthenticationLib
                                 controller.ControllerType == ControllerType.Contains && path.IndexOf(controller.File) >= 0 ||
                                 controller.ControllerType == ControllerType.MD5 && FileMd5.GetMD5HashFromFile(path) == controller.File)
                             {
-                                AddControllerProcess(p.Id, DateTime.Now);
+                                AddControllerProcess(p.Id, p.StartTime);
                                 break;
                             }
                         }
