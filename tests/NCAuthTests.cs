@@ -1,6 +1,12 @@
 using System;
 using System.Collections.Specialized;
 using System.Data.SqlClient;
+using System.Diagnostics;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
+using System.Threading;
 using com.Dorravo.Leams.DataStruct.SoftAC;
 using com.Dorravo.Leams.EquipmentControllerService;
 using com.Dorravo.Leams.NewCardAuthenticationLib;
@@ -62,6 +68,67 @@ namespace Leams.Tests
             finally
             {
                 server.Stop();
+            }
+        }
+
+        [Fact]
+        public void ConfigKeepsAdminCardsWithMarkupAndCopiesTheUserCards()
+        {
+            string file = Path.GetTempFileName();
+            ClientConfig config = new ClientConfig(file);
+            byte[] admins = Encoding.UTF8.GetBytes("\0\0\0\0R&D <lab>\0a\"b'c\0");
+            Array.Copy(BitConverter.GetBytes(20002u), admins, 4);
+            Assert.True(config.AppendAdminUserCard(0, 1, admins));
+            ClientConfig reread = new ClientConfig(file);
+            Assert.True(reread.Load());
+            Assert.Equal("R&D <lab>", reread.AdminUserCards.cards[0].userName);
+            Assert.Equal("a\"b'c", reread.AdminUserCards.cards[0].password);
+
+            UserCards users = new UserCards();
+            users.Add(10001, "张三");
+            Assert.True(config.SetUserCrads(users));
+            users.Clear();
+            UserCards listed = new UserCards();
+            Assert.True(config.GetUserCrads(listed));
+            Assert.Equal("张三", listed.UserCardList[10001]);
+
+            // 正在运行的程序文件也能算出MD5
+            string exe = Process.GetCurrentProcess().MainModule.FileName;
+            Assert.Equal(BitConverter.ToString(System.Security.Cryptography.MD5.Create().ComputeHash(File.ReadAllBytes(exe))).Replace("-", "").ToLower(),
+                FileMd5.GetMD5HashFromFile(exe));
+        }
+
+        [Fact]
+        public void LogStatusIsSentOncePerUpdate()
+        {
+            using (Socket leams = new Socket(AddressFamily.InterNetwork, SocketType.Dgram, ProtocolType.Udp))
+            {
+                leams.Bind(new IPEndPoint(IPAddress.Loopback, 0));
+                ClientConfig config = new ClientConfig(Path.GetTempFileName());
+                config.ServerIP = com.Dorravo.Leams.UDPFrameworkLib.SocketAddr.IPToLong("127.0.0.1");
+                config.ServerPort = ((IPEndPoint)leams.LocalEndPoint).Port;
+                config.WaitAnswerTimeout = 50;
+                CheckLogStatusServer check = new CheckLogStatusServer(config, new HostComputer());
+                check.Start();
+                try
+                {
+                    CardAuthenticationTests.WaitFor(() =>
+                    {
+                        check.Update();
+                        return leams.Poll(200000, SelectMode.SelectRead);
+                    });
+                    Thread.Sleep(300);
+                    byte[] buffer = new byte[2048];
+                    while (leams.Available > 0)
+                    {
+                        leams.Receive(buffer);
+                    }
+                    Assert.False(leams.Poll(1000000, SelectMode.SelectRead));
+                }
+                finally
+                {
+                    check.Stop();
+                }
             }
         }
     }

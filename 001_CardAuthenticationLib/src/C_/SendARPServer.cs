@@ -59,6 +59,7 @@ namespace com.Dorravo.Leams.CardAuthenticationLib
                     }
                     else if (n == 1 || n == 258)//Update
                     {
+                        _updateEvent.Reset();
                         if (SendARPPacket())
                         {
                             break;

@@ -804,7 +804,7 @@ namespace com.Dorravo.Leams.NewCardAuthenticationLib
             xml.AppendFormat("\t<UserCards>\r\n");
             foreach (UInt32 dwCard in __userCards.UserCardList.Keys)
             {
-                xml.AppendFormat("\t\t<User card=\"{0}\" name=\"{1}\" />\r\n", dwCard, __userCards.UserCardList[dwCard]);
+                xml.AppendFormat("\t\t<User card=\"{0}\" name=\"{1}\" />\r\n", dwCard, System.Security.SecurityElement.Escape(__userCards.UserCardList[dwCard]));
             }
             xml.AppendFormat("\t</UserCards>\r\n");
             // ========================================================================================
@@ -817,8 +817,8 @@ namespace com.Dorravo.Leams.NewCardAuthenticationLib
                 }
                 xml.AppendFormat("\t\t<Admin card=\"{0}\" name=\"{1}\" password=\"{2}\" />\r\n",
                     __adminUserCards.cards[nLoop].card,
-                    __adminUserCards.cards[nLoop].userName,
-                    __adminUserCards.cards[nLoop].password);
+                    System.Security.SecurityElement.Escape(__adminUserCards.cards[nLoop].userName),
+                    System.Security.SecurityElement.Escape(__adminUserCards.cards[nLoop].password));
             }
             xml.Append("\t</AdminUserCards>\r\n");
             // ========================================================================================

@@ -68,6 +68,7 @@ namespace com.Dorravo.Leams.NewCardAuthenticationLib
                         case 1: //__updateEvent
                         case System.Threading.WaitHandle.WaitTimeout:
                             {
+                                __updateEvent.Reset();
                                 if (SendARPPacket())
                                     isExit = true;
                                 break;

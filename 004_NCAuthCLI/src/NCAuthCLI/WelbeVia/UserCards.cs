@@ -21,7 +21,7 @@ namespace com.Dorravo.Leams.NewCardAuthenticationLib
 
         public void Init(UserCards src)
         {
-            _userCardList = src.UserCardList;
+            _userCardList = new Dictionary<uint, string>(src.UserCardList);
         }
 
         public void Add(uint key, string value)

@@ -71,6 +71,7 @@ namespace com.Dorravo.Leams.NewCardAuthenticationLib
                     }
                     else if ( waitResult == 1 || waitResult == WaitHandle.WaitTimeout )
                     {
+                        __updateEvent.Reset();
                         GetLogStatus();
                     }
                     else

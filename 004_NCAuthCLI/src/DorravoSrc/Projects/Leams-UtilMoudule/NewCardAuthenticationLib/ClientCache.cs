@@ -242,7 +242,7 @@ namespace com.Dorravo.Leams.NewCardAuthenticationLib
             byte[] data = (byte[])readObj;
             if (data.Length < 1)
             {
-                return totaldatalen;
+                return DataStorageHepler.DeleteFirstCacheBlock() > 0 ? ReadDataBlock(fs, fileSize, dataBuffer, bufferLen) : 0;
             }
 
             switch (data[0])
@@ -258,13 +258,14 @@ namespace com.Dorravo.Leams.NewCardAuthenticationLib
                     break;
                 default:
                     Output.OutputLog(string.Format("ClientCache.ReadDataBlock() - Illegal Command Code - {0}", data[0]));
-                    return totaldatalen;
+                    //无法发送的记录删除，读下一条
+                    return DataStorageHepler.DeleteFirstCacheBlock() > 0 ? ReadDataBlock(fs, fileSize, dataBuffer, bufferLen) : 0;
             }
 
             if (data.Length < totaldatalen || data.Length > bufferLen)
             {
                 Output.OutputLog(string.Format("ClientCache.ReadDataBlock() - Command Length Error - {0}", data[0]));
-                return 0;
+                return DataStorageHepler.DeleteFirstCacheBlock() > 0 ? ReadDataBlock(fs, fileSize, dataBuffer, bufferLen) : 0;
             }
 
             Array.Copy(data,dataBuffer, totaldatalen);
