@@ -15,7 +15,9 @@ namespace Leams.Tests
             public readonly List<int> Done = new List<int>();
             public readonly HashSet<int> Threads = new HashSet<int>();
 
-            public CountingPool() : base(1, 4, 1, 2, 1000, 50, 1000) { }
+            readonly int _sleep;
+
+            public CountingPool(int sleep = 100) : base(1, 4, 1, 2, 1000, 50, 1000) { _sleep = sleep; }
 
             public void Post(object data) { Dispatch(data); }
 
@@ -30,7 +32,7 @@ namespace Leams.Tests
                 public Worker(ManualResetEvent e, MyThreadPool pool, CountingPool owner) : base(e, pool) { _owner = owner; }
                 protected override void ProcessWorkItem(object workItem)
                 {
-                    Thread.Sleep(100);
+                    Thread.Sleep(_owner._sleep);
                     lock (_owner) { _owner.Done.Add((int)workItem); _owner.Threads.Add(Thread.CurrentThread.ManagedThreadId); }
                 }
             }
@@ -54,6 +56,29 @@ namespace Leams.Tests
             Assert.Equal(Enumerable.Range(0, 8), pool.Done.OrderBy(i => i));
             Assert.True(pool.Threads.Count > 1);
             Assert.True(pool.IsShutdown());
+        }
+
+        [Fact]
+        public void ItemsDispatchedWhileThePoolTakesOthersAreAllProcessed()
+        {
+            CountingPool pool = new CountingPool(0);
+            pool.Start();
+            Thread caller = new Thread(() =>
+            {
+                for (int i = 0; i < 20000; i++)
+                {
+                    pool.Post(i);
+                }
+            });
+            caller.Start();
+            caller.Join();
+            for (int n = 0; n < 600 && pool.Done.Count < 20000; n++)
+            {
+                Thread.Sleep(50);
+            }
+            pool.WaitForShutdownToComplete(5000, true);
+
+            Assert.Equal(Enumerable.Range(0, 20000), pool.Done.OrderBy(i => i));
         }
 
         [Fact]

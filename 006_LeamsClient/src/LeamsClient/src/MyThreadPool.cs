@@ -127,7 +127,10 @@ namespace com.Dorravo.Leams.Util
             {
                 throw new Exception("null is an invalid value for data");
             }
-            _waitQueue.Enqueue(new WorkItem{IsClose=false, WorkData=data});
+            lock (_waitQueue)
+            {
+                _waitQueue.Enqueue(new WorkItem{IsClose=false, WorkData=data});
+            }
             _dispatchEvent.Set();
         }
 
@@ -348,7 +351,10 @@ namespace com.Dorravo.Leams.Util
 				//try to fetch an item.
 				if(_waitQueue.Count > 0)
 				{
-					work = _waitQueue.Dequeue();
+					lock (_waitQueue)
+					{
+						work = _waitQueue.Dequeue();
+					}
 				}
 				else
 				{
