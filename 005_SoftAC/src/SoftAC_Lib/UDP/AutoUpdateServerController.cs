@@ -21,16 +21,10 @@ namespace com.Dorravo.Leams.SoftACUDPLib
         // 命令模式 - 命令工厂
         private ICommandProcessFactory _cmdProcessFactory;
 
-        // 命令模式 - 命令处理上下文
-        private CommandContext _commandContext;
-
         //构造函数
         public AutoUpdateServerController(string filePath)
         {
             this._filePath = filePath;
-
-            this._commandContext = new CommandContext();
-            this._commandContext.SetConfig(_filePath);
 
             this._cmdProcessFactory = new AutoUpdateCommandProcessFactory();
         }

@@ -29,10 +29,6 @@ namespace com.Dorravo.Leams.SoftACUDPLib
         /// </summary>
         private IRemoteControlOfflineRecordStore __offlineStore;
         /// <summary>
-        /// 命令上下文
-        /// </summary>
-        private CommandContext __commandContext;
-        /// <summary>
         /// 生成组内命令处理类的工厂类对象
         /// </summary>
         private ICommandProcessFactory __cmdProcessFactory;
@@ -54,8 +50,6 @@ namespace com.Dorravo.Leams.SoftACUDPLib
             __remoteController = remoteController;
             __store = store;
             __offlineStore = offlineStore;
-            __commandContext = new CommandContext();
-            __commandContext.SetConfig(__store, __remoteController, __offlineStore);
             __cmdProcessFactory = new ReomteControlCommandProcessFactory();
             __uniqueCodeServer = new UniqueCodeServer(pKey, nKeyLen);
 
@@ -75,8 +69,6 @@ namespace com.Dorravo.Leams.SoftACUDPLib
             __remoteController = remoteController;
             __store = store;
             __offlineStore = offlineStore;
-            __commandContext = new CommandContext();
-            __commandContext.SetConfig(__store, __remoteController, __offlineStore);
             __cmdProcessFactory = new ReomteControlCommandProcessFactory();
             __uniqueCodeServer = new UniqueCodeServer(pKey, nKeyLen);
         }

@@ -20,7 +20,6 @@ namespace com.Dorravo.Leams.SoftACUDPLib
 		private ISACServerStore _store;
 		private IMessageOut _msgOut;
 		private ICommandProcessFactory _cmdProcessFactory;
-		private CommandContext _commandContext;
 		
 		/// <summary>
 		/// 构造函数。
@@ -31,8 +30,6 @@ namespace com.Dorravo.Leams.SoftACUDPLib
 		{
 			this._store = store;
 			this._msgOut = msgOut;
-			this._commandContext = new CommandContext();
-			this._commandContext.SetConfig(this._store);
 			this._cmdProcessFactory = new BasicialCommandProcessFactory();
 		}
 		
