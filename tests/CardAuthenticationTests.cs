@@ -19,7 +19,7 @@ using Xunit;
 namespace Leams.Tests
 {
     /// <summary>
-    /// 实验室电脑的卡认证库（001），如登录宿主那样使用；各测试用 SoftLite.db、welbeVia.config 的新副本
+    /// 实验室电脑的卡认证库（com.Dorravo.Leams.CardAuthenticationLib），如登录宿主那样使用；各测试用 SoftLite.db、welbeVia.config 的新副本
     /// </summary>
     [Collection("LEAMS server")]
     public class CardAuthenticationTests

@@ -15,7 +15,7 @@ using Xunit;
 
 namespace Leams.Tests
 {
-    // 004 的 Client.Init 不带本机 IP：其 ClientController 以本机发现的 IP 为密钥，而服务器按发送方的 IP 取密钥、找设备。
+    // NewCardAuthenticationLib 的 Client.Init 不带本机 IP：其 ClientController 以本机发现的 IP 为密钥，而服务器按发送方的 IP 取密钥、找设备。
     // 所以经本机的这个地址连接一个侦听在它上面的 LEAMS 服务器，并让这个地址成为光谱仪所在实验室的一台设备。
     [Collection("LEAMS server")]
     public class NCAuthTests
