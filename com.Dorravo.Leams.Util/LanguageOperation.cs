@@ -80,13 +80,11 @@ namespace com.Dorravo.Leams.Util
             if (item != null)
             {
                 resources.ApplyResources(item, item.Name);
-               
-                ToolStripMenuItem curMenuItem = (ToolStripMenuItem)item;
 
-                if (curMenuItem.DropDownItems.Count > 0)
+                if (item.DropDownItems.Count > 0)
                 {
 
-                    foreach (ToolStripItem child in curMenuItem.DropDownItems)
+                    foreach (ToolStripItem child in item.DropDownItems)
                     {
                         AppLang(child as ToolStripMenuItem, resources);
                     }
