@@ -8,7 +8,7 @@ namespace com.Dorravo.Leams.DataStruct.PSC
     {
         public UInt16 uiSendBagNo;
         public UInt16 totalBufferLen;
-        [MarshalAs(UnmanagedType.ByValArray, SizeConst = 512)]
+        [MarshalAs(UnmanagedType.ByValArray, SizeConst = PSCCommandStruct.MaxUpdateProgrambufferSize)]
         public byte[] buffer;
     }
 }
