@@ -50,7 +50,7 @@ namespace com.Dorravo.Leams.SoftACUDPLib
             __remoteController = remoteController;
             __store = store;
             __offlineStore = offlineStore;
-            __cmdProcessFactory = new ReomteControlCommandProcessFactory();
+            __cmdProcessFactory = new RemoteControlCommandProcessFactory();
             __uniqueCodeServer = new UniqueCodeServer(pKey, nKeyLen);
 
         }
@@ -69,7 +69,7 @@ namespace com.Dorravo.Leams.SoftACUDPLib
             __remoteController = remoteController;
             __store = store;
             __offlineStore = offlineStore;
-            __cmdProcessFactory = new ReomteControlCommandProcessFactory();
+            __cmdProcessFactory = new RemoteControlCommandProcessFactory();
             __uniqueCodeServer = new UniqueCodeServer(pKey, nKeyLen);
         }
         /// <summary>

@@ -1,7 +1,7 @@
 using System;
 using com.Dorravo.Leams.UDPFrameworkLib;
 namespace com.Dorravo.Leams.SoftACUDPLib {
-    public class ReomteControlCommandProcessFactory:ICommandProcessFactory {
+    public class RemoteControlCommandProcessFactory:ICommandProcessFactory {
         public  CommandProcessor CreateCmdProcessor( byte cmd, CommandContext commandContext ) {
             try {
                 switch( cmd) {
