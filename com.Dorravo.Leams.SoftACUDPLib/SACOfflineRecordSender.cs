@@ -72,15 +72,15 @@ namespace com.Dorravo.Leams.SoftACUDPLib {
         }
 
 
-        public bool AddDeleteOfflineReocrd(Guid equipmentId, string targetIP, uint card, uint flag, ref bool isSended, ref bool isSuccessed ) {
+        public bool AddDeleteOfflineRecord(Guid equipmentId, string targetIP, uint card, uint flag, ref bool isSended, ref bool isSuccessed ) {
             isSended = false;//设定已发送标记
             isSuccessed = false; //设定发送成功标记
             if (__equipmentId == equipmentId) {
-                if (!SetDeleteOfflineReocrd( card, flag)) { //装载缓冲区
+                if (!SetDeleteOfflineRecord( card, flag)) { //装载缓冲区
                     SendDeleteOfflineRecord(ref isSended, ref isSuccessed);
                     __equipmentId = equipmentId;
                     __targetIP = targetIP;
-                    SetDeleteOfflineReocrd(card, flag);
+                    SetDeleteOfflineRecord(card, flag);
                 }
 
             } else {//设备不同，切换设备
@@ -88,7 +88,7 @@ namespace com.Dorravo.Leams.SoftACUDPLib {
                 __equipmentId = equipmentId;
                 __targetIP = targetIP;
                 ResetFailedToSendNum();
-                SetDeleteOfflineReocrd(card, flag);
+                SetDeleteOfflineRecord(card, flag);
             }
             return true;
         }
@@ -164,7 +164,7 @@ namespace com.Dorravo.Leams.SoftACUDPLib {
             return true;
         }
 
-        bool SetDeleteOfflineReocrd( uint card, uint flag ) {
+        bool SetDeleteOfflineRecord( uint card, uint flag ) {
             int sizeOfUInt = 4;
             if (__pos + sizeOfUInt+sizeOfUInt > 1017) {
                 return false;

@@ -82,7 +82,7 @@ namespace com.Dorravo.Leams.EquipmentControllerService
                 deletes.Data.ParamControllerType = controller.Data.ControllerType;
                 foreach (GetUnupdatedDeleteOfflineRecordByIP record in deletes.ExecuteProcedure() ?? new List<GetUnupdatedDeleteOfflineRecordByIP>())
                 {
-                    __sender.AddDeleteOfflineReocrd(equipmentId, ip, (uint)record.Card, (uint)record.FlagId, ref isSended, ref isSuccessed);
+                    __sender.AddDeleteOfflineRecord(equipmentId, ip, (uint)record.Card, (uint)record.FlagId, ref isSended, ref isSuccessed);
                     isFailed |= isSended && !isSuccessed;
                 }
                 __sender.SendDeleteOfflineRecord(ref isSended, ref isSuccessed);
