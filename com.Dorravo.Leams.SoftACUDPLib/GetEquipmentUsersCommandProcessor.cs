@@ -37,25 +37,25 @@ namespace com.Dorravo.Leams.SoftACUDPLib
                 Output.OutputLog(string.Format("GetEquipmentUsersCommandProcessor.ProcessDatagram()  ****  获取某仪器的授权用户 <= {0} - {1}",
                     Sender.ToString(), command.nextUserNo));
 
-                ReplyGetEquipmentUsersMaker ReplyGetEquipmentUsersMaker = new ReplyGetEquipmentUsersMaker();
+                ReplyGetEquipmentUsersMaker maker = new ReplyGetEquipmentUsersMaker();
 
-                if (_commandContext.SACServerStore.GetEquipmentUsers(StringIP, command.nextUserNo, ref ReplyGetEquipmentUsersMaker))
+                if (_commandContext.SACServerStore.GetEquipmentUsers(StringIP, command.nextUserNo, ref maker))
                 {
                     Output.OutputLog(string.Format("GetEquipmentUsersCommandProcessor.ProcessDatagram()  ****  获取某仪器的授权用户成功 <= {0}", Sender.ToString()));
                     
-                    ReplyGetEquipmentUsersMaker.SetReplyResult(0xff);
+                    maker.SetReplyResult(0xff);
                 }
                 else
                 {
                     Output.OutputLog(string.Format("GetEquipmentUsersCommandProcessor.ProcessDatagram()  ****  获取某仪器的授权用户失败 <= {0}",
                         Sender.ToString()));
 
-                    ReplyGetEquipmentUsersMaker.SetReplyResult(0xfe);
+                    maker.SetReplyResult(0xfe);
                 }
 
                 Output.OutputLog(string.Format("GetEquipmentUsersCommandProcessor.ProcessDatagram() ... REPLY_CMD_GETEQUIPMENTUSERS"));
-                ReplyBuffer = ReplyGetEquipmentUsersMaker.GetReply();
-                ReplyBufferLength = ReplyGetEquipmentUsersMaker.GetReplyLength();
+                ReplyBuffer = maker.GetReply();
+                ReplyBufferLength = maker.GetReplyLength();
 
                 return true;
             }

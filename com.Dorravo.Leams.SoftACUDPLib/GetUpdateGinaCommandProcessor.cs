@@ -45,12 +45,12 @@ namespace com.Dorravo.Leams.SoftACUDPLib
 
                 cmdData = (COMMAND_GETUPDATEGINA)StructConvert.BytesToStruct(data, CmdType);
 
-                ReplyGetUpdateGinaMaker ruggina = new ReplyGetUpdateGinaMaker(_commandContext.FilePath);
+                ReplyGetUpdateGinaMaker maker = new ReplyGetUpdateGinaMaker(_commandContext.FilePath);
 
-                byte[] ruggbuffer = new byte[10240];
-                int ruggmakersize = (int)ruggina.GetReply(cmdData.nextBufferPos, ruggbuffer);
+                byte[] buffer = new byte[10240];
+                int replyLength = (int)maker.GetReply(cmdData.nextBufferPos, buffer);
 
-                if (ruggina.GetReplyResult() == 255)
+                if (maker.GetReplyResult() == 255)
                 {
                     Output.OutputLog(String.Format("GetUpdateGinaCommandProcessor.ProcessDatagram()  ****  获取电脑控制器更新文件成功 <= {0}", Sender.ToString()));
                 }
@@ -59,8 +59,8 @@ namespace com.Dorravo.Leams.SoftACUDPLib
                     Output.OutputLog(String.Format("GetUpdateGinaCommandProcessor.ProcessDatagram()  ****  获取电脑控制器更新文件失败 <= {0}", Sender.ToString()));
                 }
 
-                ReplyBuffer = ruggbuffer;
-                ReplyBufferLength = ruggmakersize;
+                ReplyBuffer = buffer;
+                ReplyBufferLength = replyLength;
 
                 return true;
             }
