@@ -63,7 +63,7 @@ namespace com.Dorravo.Leams.SoftACUDPLib
 					reply.reply = 254;
 				}
 				Output.OutputLog(String.Format("AdminUserCardRegCommandProcessor.ProcessDatagram() reply - {0}",CommandStructDump.Dump(reply)));
-				this.ReplyBuffer = (byte[])StructConvert.StructToBytes(reply);
+				this.ReplyBuffer = StructConvert.StructToBytes(reply);
 				this.ReplyBufferLength = this.ReplyBuffer.Length;
 				return true;
 			}

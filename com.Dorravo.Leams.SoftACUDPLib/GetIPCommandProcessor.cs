@@ -51,7 +51,7 @@ namespace com.Dorravo.Leams.SoftACUDPLib
 				REPLY_CMD_GET_IP_ADDRESS reply = new REPLY_CMD_GET_IP_ADDRESS();
 				reply.Init();
 				reply.ipAddress = (uint)_commandContext.RemoteComputer.GetIPAddress();
-				this.ReplyBuffer = (byte[])StructConvert.StructToBytes(reply);
+				this.ReplyBuffer = StructConvert.StructToBytes(reply);
 				this.ReplyBufferLength = this.ReplyBuffer.Length;
 				return true;
 			}

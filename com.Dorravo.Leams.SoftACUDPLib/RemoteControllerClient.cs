@@ -256,7 +256,7 @@ namespace com.Dorravo.Leams.SoftACUDPLib
             }
             replyCmd = (REPLY_CMD_GET_IP_ADDRESS)StructConvert.BytesToStruct(recvBuf, replyCmd.GetType());
             if (replyCmd.reply == 254) { return 0; }
-            return (long)replyCmd.ipAddress;
+            return replyCmd.ipAddress;
         }
 
         /// <summary>
