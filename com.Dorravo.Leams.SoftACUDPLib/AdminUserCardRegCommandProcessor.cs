@@ -55,12 +55,12 @@ namespace com.Dorravo.Leams.SoftACUDPLib
 					cmd.totalAdminUserCards,cmd.buffer))
 				{
 					Output.OutputLog(String.Format("AdminUserCardRegCommandProcessor.ProcessDatagram()  ****  注册带用户密码的特权卡成功 <= {0}", Sender.ToString()));
-					reply.reply = 255;
+					reply.reply = (byte)Reply.ACK;
 				}
 				else
 				{
 					Output.OutputLog(String.Format("AdminUserCardRegCommandProcessor.ProcessDatagram()  ****  注册带用户密码的特权卡失败 <= {0}", Sender.ToString()));
-					reply.reply = 254;
+					reply.reply = (byte)Reply.NAK;
 				}
 				Output.OutputLog(String.Format("AdminUserCardRegCommandProcessor.ProcessDatagram() reply - {0}",CommandStructDump.Dump(reply)));
 				this.ReplyBuffer = StructConvert.StructToBytes(reply);

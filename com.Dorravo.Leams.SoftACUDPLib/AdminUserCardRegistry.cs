@@ -221,7 +221,7 @@ namespace com.Dorravo.Leams.SoftACUDPLib
             UInt32 nCurPos = nextBufferPos;
             UInt32 nNextPos = nextBufferPos;
             _reply.totalBufferLen = 0;
-            _reply.reply = 254;
+            _reply.reply = (byte)Reply.NAK;
             System.IO.FileStream file = null;
             try
             {   //判断文件是否存在
@@ -276,7 +276,7 @@ namespace com.Dorravo.Leams.SoftACUDPLib
                 {
                     file.Close();
                 }
-                _reply.reply = 254;
+                _reply.reply = (byte)Reply.NAK;
                 Array.Copy(StructConvert.StructToBytes(_reply), reply, 5);
                 return 5;
             }
@@ -284,7 +284,7 @@ namespace com.Dorravo.Leams.SoftACUDPLib
             {
                 file.Close();
             }
-            _reply.reply = 255;
+            _reply.reply = (byte)Reply.ACK;
             _reply.totalBufferLen = (nNextPos - nCurPos);
             Array.Copy(StructConvert.StructToBytes(_reply), reply, _reply.totalBufferLen + 5);
             return _reply.totalBufferLen + 5;//2 + 1 + 2

@@ -42,7 +42,7 @@ namespace com.Dorravo.Leams.SoftACUDPLib
                 return false;
             // 解包
             reply = (REPLY_COMMAND_GETUPDATEGINA)StructConvert.BytesToStruct(receiveBuff, reply.GetType());
-            if (reply.reply == 254)
+            if (reply.reply == (byte)Reply.NAK)
                 return false;
             Output.OutputLog(string.Format("AutoUpdateClient.RequestGina() Received - {0}", CommandStructDump.Dump(reply)));
 

@@ -54,12 +54,12 @@ namespace com.Dorravo.Leams.SoftACUDPLib
 				if (_commandContext.RemoteStore.CardRegistry(cmd.cards))
 				{
 					Output.OutputLog(String.Format("CardRegCommandProcessor.ProcessDatagram()  ****  注册特权卡成功 <= {0}", Sender.ToString()));
-					reply.reply = 255;
+					reply.reply = (byte)Reply.ACK;
 				}
 				else
 				{
 					Output.OutputLog(String.Format("CardRegCommandProcessor.ProcessDatagram()  ****  注册特权卡失败 <= {0}", Sender.ToString()));
-					reply.reply = 254;
+					reply.reply = (byte)Reply.NAK;
 				}
 				Output.OutputLog(String.Format("CardRegCommandProcessor.ProcessDatagram() reply - {0}",CommandStructDump.Dump(reply)));
 				this.ReplyBuffer = StructConvert.StructToBytes(reply);

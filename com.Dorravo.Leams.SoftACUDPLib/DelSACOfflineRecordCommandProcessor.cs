@@ -53,12 +53,12 @@ namespace com.Dorravo.Leams.SoftACUDPLib
 				if (_commandContext.RemoteOfflineStore.DelOfflineRecord(cmd.num,cmd.data,cmd.data.Length))
 				{
 					Output.OutputLog(String.Format("DelSACOfflineRecordCommandProcessor.ProcessDatagram()  ****  删除离线授权记录成功 <= {0}", Sender.ToString()));
-					reply.reply = 255;
+					reply.reply = (byte)Reply.ACK;
 				}
 				else
 				{
 					Output.OutputLog(String.Format("DelSACOfflineRecordCommandProcessor.ProcessDatagram()  ****  删除离线授权记录失败 <= {0}", Sender.ToString()));
-					reply.reply = 254;
+					reply.reply = (byte)Reply.NAK;
 				}
 				Output.OutputLog(String.Format("DelSACOfflineRecordCommandProcessor.ProcessDatagram() reply - {0}",CommandStructDump.Dump(reply)));
 				this.ReplyBuffer = StructConvert.StructToBytes(reply);

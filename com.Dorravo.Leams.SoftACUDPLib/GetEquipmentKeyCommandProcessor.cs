@@ -30,11 +30,11 @@ namespace com.Dorravo.Leams.SoftACUDPLib
 
             if (_commandContext.SACServerStore.GetEquipmentID(StringIP, ref cmdReply.equipmentID))
             {
-                cmdReply.reply = 0xff;
+                cmdReply.reply = (byte)Reply.ACK;
             }
             else
             {
-                cmdReply.reply = 0xfe;
+                cmdReply.reply = (byte)Reply.NAK;
             }
 
             Output.OutputLog(string.Format("GetEquipmentKeyCommandProcessor.ProcessDatagram() reply - {0}", CommandStructDump.Dump(cmdReply)));

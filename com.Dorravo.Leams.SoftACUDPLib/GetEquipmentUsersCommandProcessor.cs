@@ -43,14 +43,14 @@ namespace com.Dorravo.Leams.SoftACUDPLib
                 {
                     Output.OutputLog(string.Format("GetEquipmentUsersCommandProcessor.ProcessDatagram()  ****  获取某仪器的授权用户成功 <= {0}", Sender.ToString()));
                     
-                    maker.SetReplyResult(0xff);
+                    maker.SetReplyResult((byte)Reply.ACK);
                 }
                 else
                 {
                     Output.OutputLog(string.Format("GetEquipmentUsersCommandProcessor.ProcessDatagram()  ****  获取某仪器的授权用户失败 <= {0}",
                         Sender.ToString()));
 
-                    maker.SetReplyResult(0xfe);
+                    maker.SetReplyResult((byte)Reply.NAK);
                 }
 
                 Output.OutputLog(string.Format("GetEquipmentUsersCommandProcessor.ProcessDatagram() ... REPLY_CMD_GETEQUIPMENTUSERS"));

@@ -50,7 +50,7 @@ namespace com.Dorravo.Leams.SoftACUDPLib
                 byte[] buffer = new byte[10240];
                 int replyLength = (int)maker.GetReply(cmdData.nextBufferPos, buffer);
 
-                if (maker.GetReplyResult() == 255)
+                if (maker.GetReplyResult() == (byte)Reply.ACK)
                 {
                     Output.OutputLog(String.Format("GetUpdateGinaCommandProcessor.ProcessDatagram()  ****  获取电脑控制器更新文件成功 <= {0}", Sender.ToString()));
                 }

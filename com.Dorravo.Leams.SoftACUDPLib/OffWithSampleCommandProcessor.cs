@@ -50,14 +50,14 @@ namespace com.Dorravo.Leams.SoftACUDPLib
                     Output.OutputLog(string.Format("OffWithSampleCommandProcessor.ProcessDatagram()  ****  获取关机授权成功 <= {0} card:{1} sampleNum:{2}",
                         Sender.ToString(), card, sampleNum));
 
-                    cmdReply.reply = 0xff;
+                    cmdReply.reply = (byte)Reply.ACK;
                 }
                 else
                 {
                     Output.OutputLog(string.Format("OffWithSampleCommandProcessor.ProcessDatagram()  ****  获取关机授权失败 <= {0} card:{1} sampleNum:{2}",
                         Sender.ToString(), card, sampleNum));
 
-                    cmdReply.reply = 0xfe;
+                    cmdReply.reply = (byte)Reply.NAK;
 
                 }
 

@@ -49,7 +49,7 @@ namespace com.Dorravo.Leams.SoftACUDPLib
                     Output.OutputLog(string.Format("OnCommandProcessor.ProcessDatagram()  ****  开机成功 <= {0} card:{1}",
                         Sender.ToString(), card));
 
-                    cmdReply.reply = 0xff;
+                    cmdReply.reply = (byte)Reply.ACK;
                     cmdReply.logonInfo.userInfo.card = card;
                 }
                 else
@@ -57,7 +57,7 @@ namespace com.Dorravo.Leams.SoftACUDPLib
                     Output.OutputLog(string.Format("OnCommandProcessor.ProcessDatagram()  ****  开机失败 <= {0} card:{1}",
                         Sender.ToString(), card));
 
-                    cmdReply.reply = 0xfe;
+                    cmdReply.reply = (byte)Reply.NAK;
                     cmdReply.logonInfo.userInfo.card = card;
                     cmdReply.logonInfo.operationID = Guid.Empty;
                 }

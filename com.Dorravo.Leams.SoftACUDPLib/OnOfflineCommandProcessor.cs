@@ -48,14 +48,14 @@ namespace com.Dorravo.Leams.SoftACUDPLib
                     Output.OutputLog(string.Format("OnOfflineCommandProcessor.ProcessDatagram()  ****  脱机开成功 <= {0} card:{1}",
                         Sender.ToString(), card));
 
-                    cmdReply.reply = 0xff;
+                    cmdReply.reply = (byte)Reply.ACK;
                 }
                 else
                 {
                     Output.OutputLog(string.Format("OnOfflineCommandProcessor.ProcessDatagram()  ****  脱机开失败 <= {0} card:{1}",
                         Sender.ToString(), card));
 
-                    cmdReply.reply = 0xfe;
+                    cmdReply.reply = (byte)Reply.NAK;
 
                 }
 

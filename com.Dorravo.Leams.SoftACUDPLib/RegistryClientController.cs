@@ -45,7 +45,7 @@ namespace com.Dorravo.Leams.SoftACUDPLib
                 return SENDCMD_RESULT.NoReply;
             // 解包
             reply = (DataStruct.SoftAC.REPLY_CMD)StructConvert.BytesToStruct(receiveBuff, reply.GetType());
-            if (reply.reply == 254)
+            if (reply.reply == (byte)Reply.NAK)
                 return SENDCMD_RESULT.Failed;
             Output.OutputLog(string.Format("RegistryClientController.Registry() Received - {0}", CommandStructDump.Dump(reply)));
 
@@ -73,7 +73,7 @@ namespace com.Dorravo.Leams.SoftACUDPLib
                 return SENDCMD_RESULT.NoReply;
             // 解包
             reply = (DataStruct.SoftAC.REPLY_CMD)StructConvert.BytesToStruct(receiveBuff, reply.GetType());
-            if (reply.reply == 254)
+            if (reply.reply == (byte)Reply.NAK)
                 return SENDCMD_RESULT.Failed;
             Output.OutputLog(string.Format("RegistryClientController.UnRegistry() Received - {0}", CommandStructDump.Dump(reply)));
 

@@ -46,14 +46,14 @@ namespace com.Dorravo.Leams.SoftACUDPLib
                     Output.OutputLog(string.Format("RegistrySacCommandProcessor.ProcessDatagram()  ****  注册成功 <= {0}",
                         Sender.ToString()));
 
-                    cmdReply.reply = 0xff;
+                    cmdReply.reply = (byte)Reply.ACK;
                 }
                 else
                 {
                     Output.OutputLog(string.Format("RegistrySacCommandProcessor.ProcessDatagram()  ****  注册失败 <= {0}",
                         Sender.ToString()));
 
-                    cmdReply.reply = 0xfe;
+                    cmdReply.reply = (byte)Reply.NAK;
 
                 }
 

@@ -41,7 +41,7 @@ namespace com.Dorravo.Leams.SoftACUDPLib
                 return false;
             }
             replyCmd = (REPLY_CMD)StructConvert.BytesToStruct(recvBuf, replyCmd.GetType());
-            if (replyCmd.reply == 254) { return false; }
+            if (replyCmd.reply == (byte)Reply.NAK) { return false; }
             Output.OutputLog(string.Format("RemoteControllerClient.CardRegistry() Received - {0}", CommandStructDump.Dump(replyCmd)));
             return true;
         }
@@ -67,7 +67,7 @@ namespace com.Dorravo.Leams.SoftACUDPLib
                 return false;
             }
             replyCmd = (REPLY_CMD_GET_CARDREG)StructConvert.BytesToStruct(recvBuf, replyCmd.GetType());
-            if (replyCmd.reply == 254) { return false; }
+            if (replyCmd.reply == (byte)Reply.NAK) { return false; }
             cards = replyCmd.cards;
             Output.OutputLog(string.Format("RemoteControllerClient.GetCardReg() Received - {0}", CommandStructDump.Dump(replyCmd)));
             return true;
@@ -93,7 +93,7 @@ namespace com.Dorravo.Leams.SoftACUDPLib
                 return false;
             }
             replyCmd = (REPLY_CMD)StructConvert.BytesToStruct(recvBuf, replyCmd.GetType());
-            if (replyCmd.reply == 254) { return false; }
+            if (replyCmd.reply == (byte)Reply.NAK) { return false; }
             Output.OutputLog(string.Format("RemoteControllerClient.Shutdown() Received - {0}", CommandStructDump.Dump(replyCmd)));
             return true;
         }
@@ -122,7 +122,7 @@ namespace com.Dorravo.Leams.SoftACUDPLib
                 return false;
             }
             replyCmd = (REPLY_CMD)StructConvert.BytesToStruct(recvBuf, replyCmd.GetType());
-            if (replyCmd.reply == 254) { return false; }
+            if (replyCmd.reply == (byte)Reply.NAK) { return false; }
             Output.OutputLog(string.Format("RemoteControllerClient.Open() Received - {0}", CommandStructDump.Dump(replyCmd)));
             return true;
         }
@@ -147,7 +147,7 @@ namespace com.Dorravo.Leams.SoftACUDPLib
                 return 255;
             }
             replyCmd = (REPLY_CMD_GET_LOGSTATUS)StructConvert.BytesToStruct(recvBuf, replyCmd.GetType());
-            if (replyCmd.reply == 254) { return 255; }
+            if (replyCmd.reply == (byte)Reply.NAK) { return 255; }
             Output.OutputLog(string.Format("RemoteControllerClient.GetLogStatus() Received - {0}", CommandStructDump.Dump(replyCmd)));
             return replyCmd.status;
         }
@@ -169,7 +169,7 @@ namespace com.Dorravo.Leams.SoftACUDPLib
                 return false;
             }
             replyCmd = (REPLY_CMD)StructConvert.BytesToStruct(recvBuf, replyCmd.GetType());
-            if (replyCmd.reply == 254) { return false; }
+            if (replyCmd.reply == (byte)Reply.NAK) { return false; }
             return true;
         }
         /// <summary>
@@ -189,7 +189,7 @@ namespace com.Dorravo.Leams.SoftACUDPLib
                 return false;
             }
             replyCmd = (REPLY_CMD)StructConvert.BytesToStruct(recvBuf, replyCmd.GetType());
-            if (replyCmd.reply == 254) { return false; }
+            if (replyCmd.reply == (byte)Reply.NAK) { return false; }
             return true;
         }
         /// <summary>
@@ -209,7 +209,7 @@ namespace com.Dorravo.Leams.SoftACUDPLib
                 return false;
             }
             replyCmd = (REPLY_CMD)StructConvert.BytesToStruct(recvBuf, replyCmd.GetType());
-            if (replyCmd.reply == 254) { return false; }
+            if (replyCmd.reply == (byte)Reply.NAK) { return false; }
             return true;
         }
         /// <summary>
@@ -232,7 +232,7 @@ namespace com.Dorravo.Leams.SoftACUDPLib
                 return false;
             }
             replyCmd = (REPLY_CMD)StructConvert.BytesToStruct(recvBuf, replyCmd.GetType());
-            if (replyCmd.reply == 254) { return false; }
+            if (replyCmd.reply == (byte)Reply.NAK) { return false; }
             return true;
         }
         /// <summary>
@@ -255,7 +255,7 @@ namespace com.Dorravo.Leams.SoftACUDPLib
                 return 0;
             }
             replyCmd = (REPLY_CMD_GET_IP_ADDRESS)StructConvert.BytesToStruct(recvBuf, replyCmd.GetType());
-            if (replyCmd.reply == 254) { return 0; }
+            if (replyCmd.reply == (byte)Reply.NAK) { return 0; }
             return replyCmd.ipAddress;
         }
 

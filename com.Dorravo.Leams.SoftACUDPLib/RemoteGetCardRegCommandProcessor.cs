@@ -54,12 +54,12 @@ namespace com.Dorravo.Leams.SoftACUDPLib
 				if (_commandContext.RemoteStore.GetCardReg(ref reply.cards))
 				{
 					Output.OutputLog(string.Format("RemoteGetCardRegCommandProcessor.ProcessDatagram()  ****  获取特权卡成功 <= {0}", Sender.ToString()));
-					reply.reply = 255;
+					reply.reply = (byte)Reply.ACK;
 				}
 				else
 				{
 					Output.OutputLog(string.Format("RemoteGetCardRegCommandProcessor.ProcessDatagram()  ****  获取特权卡失败 <= {0}", Sender.ToString()));
-					reply.reply = 254;
+					reply.reply = (byte)Reply.NAK;
 				}
 				Output.OutputLog(String.Format("RemoteGetCardRegCommandProcessor.ProcessDatagram() reply - {0}",CommandStructDump.Dump(reply)));
 				this.ReplyBuffer = StructConvert.StructToBytes(reply);

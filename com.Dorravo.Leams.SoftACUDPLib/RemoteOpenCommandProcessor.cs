@@ -50,12 +50,12 @@ namespace com.Dorravo.Leams.SoftACUDPLib
             if (_commandContext.RemoteComputer.RemoteOpen(cmdData.logoInfo, cmdData.projectInfo))
             {
                 Output.OutputLog(String.Format("RemoteOpenCommandProcessor.ProcessDatagram()  ****  远程开机成功 <= {0}", Sender.ToString()));
-                replyCmd.reply = 255;
+                replyCmd.reply = (byte)Reply.ACK;
             }
             else
             {
                 Output.OutputLog(String.Format("RemoteOpenCommandProcessor.ProcessDatagram()  ****  远程开机失败 <= {0}", Sender.ToString()));
-                replyCmd.reply = 254;
+                replyCmd.reply = (byte)Reply.NAK;
             }
 
             Output.OutputLog(String.Format("RemoteOpenCommandProcessor.ProcessDatagram() reply - {0}", CommandStructDump.Dump(replyCmd)));
@@ -113,12 +113,12 @@ namespace com.Dorravo.Leams.SoftACUDPLib
                 if (_commandContext.RemoteComputer.RemoteShutdown())
                 {
                     Output.OutputLog(String.Format("RemoteShutdownCommandProcessor.ProcessDatagram()  ****  远程关机成功 <= {0}", Sender.ToString()));
-                    replyCmd.reply = 255;
+                    replyCmd.reply = (byte)Reply.ACK;
                 }
                 else
                 {
                     Output.OutputLog(String.Format("RemoteShutdownCommandProcessor.ProcessDatagram()  ****  远程关机失败 <= {0}", Sender.ToString()));
-                    replyCmd.reply = 254;
+                    replyCmd.reply = (byte)Reply.NAK;
                 }
 
                 Output.OutputLog(String.Format("RemoteShutdownCommandProcessor.ProcessDatagram() reply - {0}", CommandStructDump.Dump(replyCmd)));
@@ -242,12 +242,12 @@ namespace com.Dorravo.Leams.SoftACUDPLib
                 if (_commandContext.RemoteOfflineStore.SetOfflineRecord(cmdData.num, cmdData.data, cmdData.data.Length))
                 {
                     Output.OutputLog(String.Format("SetSACOfflineRecordCommandProcessor.ProcessDatagram()  ****  添加离线授权记录成功 <= {0}", Sender.ToString()));
-                    replyCmd.reply = 255;
+                    replyCmd.reply = (byte)Reply.ACK;
                 }
                 else
                 {
                     Output.OutputLog(String.Format("SetSACOfflineRecordCommandProcessor.ProcessDatagram()  ****  添加离线授权记录失败 <= {0}", Sender.ToString()));
-                    replyCmd.reply = 254;
+                    replyCmd.reply = (byte)Reply.NAK;
                 }
 
                 Output.OutputLog(String.Format("SetSACOfflineRecordCommandProcessor.ProcessDatagram() reply - {0}", CommandStructDump.Dump(replyCmd)));
@@ -310,12 +310,12 @@ namespace com.Dorravo.Leams.SoftACUDPLib
                 if (_commandContext.RemoteOfflineStore.SetOfflineRecordEx(cmdData.num, cmdData.data, cmdData.data.Length))
                 {
                     Output.OutputLog(String.Format("SetSACOfflineRecordExCommandProcessor.ProcessDatagram()  ****  添加离线授权记录成功 <= {0}", Sender.ToString()));
-                    replyCmd.reply = 255;
+                    replyCmd.reply = (byte)Reply.ACK;
                 }
                 else
                 {
                     Output.OutputLog(String.Format("SetSACOfflineRecordExCommandProcessor.ProcessDatagram()  ****  添加离线授权记录失败 <= {0}", Sender.ToString()));
-                    replyCmd.reply = 254;
+                    replyCmd.reply = (byte)Reply.NAK;
                 }
 
                 Output.OutputLog(String.Format("SetSACOfflineRecordExCommandProcessor.ProcessDatagram() reply - {0}", CommandStructDump.Dump(replyCmd)));

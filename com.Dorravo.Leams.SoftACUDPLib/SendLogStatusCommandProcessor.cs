@@ -32,7 +32,7 @@ namespace com.Dorravo.Leams.SoftACUDPLib
 
             REPLY_CMD cmdReply = new REPLY_CMD();
             cmdReply.Init();
-            cmdReply.reply = 0xff;
+            cmdReply.reply = (byte)Reply.ACK;
 
             ReplyBuffer = StructConvert.StructToBytes(cmdReply);
             ReplyBufferLength = ReplyBuffer.Length;
