@@ -7,12 +7,12 @@ namespace com.Dorravo.Leams.DB.Db
 {
     public class DoorAccessRecord
     {
-        private Guid __doorAccesssRecordId;
+        private Guid __doorAccessRecordId;
         [Field(FieldAttributeType.COLUMN, 1, "DoorAccessRecordID", SqlDbType.UniqueIdentifier, 16)]
         public Guid DoorAccessRecordId
         {
-            get { return __doorAccesssRecordId; }
-            set { __doorAccesssRecordId = value; }
+            get { return __doorAccessRecordId; }
+            set { __doorAccessRecordId = value; }
         }
 
         private String __doorName;
@@ -97,7 +97,7 @@ namespace com.Dorravo.Leams.DB.Db
 
         public DoorAccessRecord()
         {
-            __doorAccesssRecordId = Guid.Empty;
+            __doorAccessRecordId = Guid.Empty;
             __doorName = "";
             __lab = "";
             __userName = "";
