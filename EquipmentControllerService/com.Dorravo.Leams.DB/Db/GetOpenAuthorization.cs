@@ -16,7 +16,7 @@ namespace com.Dorravo.Leams.DB.Db
 	private int m_nautoOff;
 	private int m_nduration;
 	private int m_nwarnOff;
-	private String m_src;
+	private String m_sappointmentId;
 	private int m_nhasEndTime;
 	private DateTime m_dendTime;
 	private int m_nisAutoShutdownPower;
@@ -86,8 +86,8 @@ namespace com.Dorravo.Leams.DB.Db
     [Field(FieldAttributeType.PARAM, 11, "AppointmentID", SqlDbType.VarChar, 50, ParameterDirection.Output)]
     public String AppointmentId 
     { 
-	    get { return m_src; } 
-	    set { m_src = value; } 
+	    get { return m_sappointmentId; } 
+	    set { m_sappointmentId = value; } 
     }
     [Field(FieldAttributeType.PARAM, 12, "hasEndTime", SqlDbType.Int, 4, ParameterDirection.Output)]
     public int HasEndTime 
@@ -137,7 +137,7 @@ namespace com.Dorravo.Leams.DB.Db
 	m_nautoOff = 0;
 	m_nduration = 0;
 	m_nwarnOff = 0;
-	m_src = "";
+	m_sappointmentId = "";
 	m_nhasEndTime = 0;
 	m_dendTime = System.Data.SqlTypes.SqlDateTime.MinValue.Value;
 	m_nisAutoShutdownPower = 0;

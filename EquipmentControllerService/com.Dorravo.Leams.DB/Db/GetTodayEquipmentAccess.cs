@@ -21,7 +21,7 @@ namespace com.Dorravo.Leams.DB.Db
 	private Guid m_gid;
 	private bool m_bisAdmin;
 	private Guid m_guserId;
-	private String m_src;
+	private String m_sappointmentId;
 	private bool m_blebsUpdated;
 	private String m_slebsUsedRecordId;
 	private String m_sremark;
@@ -123,8 +123,8 @@ namespace com.Dorravo.Leams.DB.Db
     [Field(FieldAttributeType.COLUMN, 16, "AppointmentId", SqlDbType.VarChar, 50)]
     public String AppointmentId 
     { 
-	    get { return m_src; } 
-	    set { m_src = value; } 
+	    get { return m_sappointmentId; } 
+	    set { m_sappointmentId = value; } 
     }
     [Field(FieldAttributeType.COLUMN, 17, "LebsUpdated", SqlDbType.Bit, 1)]
     public bool LebsUpdated 
@@ -191,7 +191,7 @@ namespace com.Dorravo.Leams.DB.Db
 	m_gid = Guid.Empty;
 	m_bisAdmin = false;
 	m_guserId = Guid.Empty;
-	m_src = "";
+	m_sappointmentId = "";
 	m_blebsUpdated = false;
 	m_slebsUsedRecordId = "";
 	m_sremark = "";

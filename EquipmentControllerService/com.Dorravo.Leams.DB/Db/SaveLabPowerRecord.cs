@@ -15,7 +15,7 @@ namespace com.Dorravo.Leams.DB.Db
 	private Guid m_gcloseOperationId;
 	private int m_npowerStatus;
 	private int m_nopenId;
-	private String m_src;
+	private String m_sappointmentId;
 	private String m_sdhcpCode;
 	private bool m_buseDHCP;
 	private bool m_bisOk;
@@ -77,8 +77,8 @@ namespace com.Dorravo.Leams.DB.Db
     [Field(FieldAttributeType.PARAM, 10, "AppointmentId", SqlDbType.VarChar, 50, ParameterDirection.Input)]
     public String AppointmentId 
     { 
-	    get { return m_src; } 
-	    set { m_src = value; } 
+	    get { return m_sappointmentId; } 
+	    set { m_sappointmentId = value; } 
     }
     [Field(FieldAttributeType.PARAM, 11, "DHCPCode", SqlDbType.VarChar, 20, ParameterDirection.Input)]
     public String DHCPCode 
@@ -115,7 +115,7 @@ namespace com.Dorravo.Leams.DB.Db
 	m_gcloseOperationId = Guid.Empty;
 	m_npowerStatus = 0;
 	m_nopenId = 0;
-	m_src = "";
+	m_sappointmentId = "";
 	m_sdhcpCode = "";
 	m_buseDHCP = false;
 	m_bisOk = false;
