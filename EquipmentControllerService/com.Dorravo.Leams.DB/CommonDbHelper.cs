@@ -27,8 +27,7 @@ namespace com.Dorravo.Leams.DB
         {
             try
             {
-                int res = DbHelperSQL.ExecuteSql(SQLString);
-                return res;
+                return DbHelperSQL.ExecuteSql(SQLString);
             }
             catch (System.Exception ex)
             {
@@ -46,8 +45,7 @@ namespace com.Dorravo.Leams.DB
         {
             try
             {
-                int res = DbHelperSQL.ExecuteSql(SQLString, cmdParms);
-                return res;
+                return DbHelperSQL.ExecuteSql(SQLString, cmdParms);
             }
             catch (System.Exception ex)
             {
