@@ -202,7 +202,7 @@ namespace com.Dorravo.Leams.CardAuthenticationLib
                             break;
                         }
                     }
-                    else if(nCause == 258)
+                    else if(nCause == WaitHandle.WaitTimeout)
                     {
                         //检查自动关机
                         isShutdown = CheckAutoLogoff();
@@ -448,7 +448,7 @@ namespace com.Dorravo.Leams.CardAuthenticationLib
                         //检查 是否已经配成功的验证卡，并锁屏
                         GetLogStatus();
                     }
-                    else if (nCause == 258)
+                    else if (nCause == WaitHandle.WaitTimeout)
                     {
                         //检查 是否已经配成功的验证卡，并锁屏
                         GetLogStatus();

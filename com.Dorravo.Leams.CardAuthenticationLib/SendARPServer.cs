@@ -57,7 +57,7 @@ namespace com.Dorravo.Leams.CardAuthenticationLib
                     {
                         break;
                     }
-                    else if (n == 1 || n == 258)//Update
+                    else if (n == 1 || n == WaitHandle.WaitTimeout)//Update
                     {
                         _updateEvent.Reset();
                         if (SendARPPacket())
