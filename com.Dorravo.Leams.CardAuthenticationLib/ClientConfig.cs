@@ -545,7 +545,7 @@ namespace com.Dorravo.Leams.CardAuthenticationLib
                             }
                             else
                             {
-                                __serverIP = (long)SocketAddr.IPToLong(node.Value);
+                                __serverIP = SocketAddr.IPToLong(node.Value);
                             }
                         }
                         node = node2.SelectSingleNode("@port");
@@ -577,7 +577,7 @@ namespace com.Dorravo.Leams.CardAuthenticationLib
                             }
                             else
                             {
-                                __gateway = (long)SocketAddr.IPToLong(node.Value);
+                                __gateway = SocketAddr.IPToLong(node.Value);
                             }
                         }
                     }
@@ -592,7 +592,7 @@ namespace com.Dorravo.Leams.CardAuthenticationLib
                             }
                             else
                             {
-                                __ip = (long)SocketAddr.IPToLong(node.Value);
+                                __ip = SocketAddr.IPToLong(node.Value);
                             }
                         }
                     }
@@ -645,7 +645,7 @@ namespace com.Dorravo.Leams.CardAuthenticationLib
                             }
                             else
                             {
-                                __remoteCtrlServerConfig.AddressToListenOn = (long)SocketAddr.IPToLong(node.Value);
+                                __remoteCtrlServerConfig.AddressToListenOn = SocketAddr.IPToLong(node.Value);
                             }
                         }
                         node = node2.SelectSingleNode("@portToListenOn");
@@ -656,7 +656,7 @@ namespace com.Dorravo.Leams.CardAuthenticationLib
                         node = node2.SelectSingleNode("@maxFreeBuffers");
                         if (node != null)
                         {
-                            __remoteCtrlServerConfig.MaxFreeBuffers = (UInt32)Convert.ToUInt32(node.Value);
+                            __remoteCtrlServerConfig.MaxFreeBuffers = Convert.ToUInt32(node.Value);
                         }
                         node = node2.SelectSingleNode("@bufferSize");
                         if (node != null)

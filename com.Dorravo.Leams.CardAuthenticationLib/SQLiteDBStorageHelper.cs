@@ -63,7 +63,7 @@ namespace com.Dorravo.Leams.CardAuthenticationLib
                 DBUtility.DbHelperSqlite.connectionString = DataStorageHepler.connectionString;
                 SQLiteParameter pConfigName = new SQLiteParameter("@ConfigName", DbType.String);
                 pConfigName.Value = ConfigName;
-                return (object)DBUtility.DbHelperSqlite.GetSingle("SELECT ConfigContent FROM Config WHERE ConfigName = @ConfigName", pConfigName);
+                return DBUtility.DbHelperSqlite.GetSingle("SELECT ConfigContent FROM Config WHERE ConfigName = @ConfigName", pConfigName);
             }
             catch (System.Exception ex)
             {
