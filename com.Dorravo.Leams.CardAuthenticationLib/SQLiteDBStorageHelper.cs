@@ -80,10 +80,10 @@ namespace com.Dorravo.Leams.CardAuthenticationLib
             try
             {
                 DBUtility.DbHelperSqlite.connectionString = DataStorageHepler.connectionString;
-                SQLiteParameter pConfigName = new SQLiteParameter("@CacheData", DbType.Binary);
-                pConfigName.Value = CmdBuffer;
+                SQLiteParameter pCacheData = new SQLiteParameter("@CacheData", DbType.Binary);
+                pCacheData.Value = CmdBuffer;
 
-                if (DBUtility.DbHelperSqlite.ExecuteSql("INSERT INTO Cache (CacheData) values (@CacheData)", pConfigName) > 0)
+                if (DBUtility.DbHelperSqlite.ExecuteSql("INSERT INTO Cache (CacheData) values (@CacheData)", pCacheData) > 0)
                 {
                     return true;
                 }
@@ -184,9 +184,9 @@ namespace com.Dorravo.Leams.CardAuthenticationLib
 
                 if (pass)
                 {
-                    object cardCount = DBUtility.DbHelperSqlite.GetSingle(string.Format("SELECT Card FROM OfflineRecord WHERE UserLabel = @UserLabel AND UserPassword = @UserPassword AND StartTime <= '{0}' AND EndTime >= '{1}'",
+                    object cardValue = DBUtility.DbHelperSqlite.GetSingle(string.Format("SELECT Card FROM OfflineRecord WHERE UserLabel = @UserLabel AND UserPassword = @UserPassword AND StartTime <= '{0}' AND EndTime >= '{1}'",
                         startTime, endTime), pLabel, pPassword);
-                    card = (uint)int.Parse(cardCount.ToString());
+                    card = (uint)int.Parse(cardValue.ToString());
                 }
                 return pass;
             }
@@ -313,16 +313,16 @@ namespace com.Dorravo.Leams.CardAuthenticationLib
             try
             {
                 DBUtility.DbHelperSqlite.connectionString = DataStorageHepler.connectionString;
-                SQLiteParameter pConfigName = new SQLiteParameter("@LangType", DbType.String);
-                pConfigName.Value = LanguageTypeExtend.ToName(langType);
+                SQLiteParameter pLangType = new SQLiteParameter("@LangType", DbType.String);
+                pLangType.Value = LanguageTypeExtend.ToName(langType);
                 int result = 0;
                 if (DBUtility.DbHelperSqlite.Exists("SELECT COUNT(ID) AS Num FROM Lang"))
                 {
-                    result = DBUtility.DbHelperSqlite.ExecuteSql("UPDATE Lang SET LangType = @LangType", pConfigName);
+                    result = DBUtility.DbHelperSqlite.ExecuteSql("UPDATE Lang SET LangType = @LangType", pLangType);
                 }
                 else
                 {
-                    result = DBUtility.DbHelperSqlite.ExecuteSql("INSERT INTO Lang (LangType) values (@LangType)", pConfigName);
+                    result = DBUtility.DbHelperSqlite.ExecuteSql("INSERT INTO Lang (LangType) values (@LangType)", pLangType);
                 }
 
                 if (result > 0)
@@ -372,13 +372,13 @@ namespace com.Dorravo.Leams.CardAuthenticationLib
                 int _cntMax = 200;
                 DBUtility.DbHelperSqlite.connectionString = DataStorageHepler.connectionString;
 
-                SQLiteParameter[] sqpram = new SQLiteParameter[3];            
+                SQLiteParameter[] parameters = new SQLiteParameter[3];            
 
-                sqpram[0] = new SQLiteParameter("@OpenTime", (int)logonInfo.Opentime);
-                sqpram[1] = new SQLiteParameter("@UserId", (int)logonInfo.Userid);
-                sqpram[2] = new SQLiteParameter("@CloseTime", (int)logonInfo.CloseTime);
+                parameters[0] = new SQLiteParameter("@OpenTime", (int)logonInfo.Opentime);
+                parameters[1] = new SQLiteParameter("@UserId", (int)logonInfo.Userid);
+                parameters[2] = new SQLiteParameter("@CloseTime", (int)logonInfo.CloseTime);
 
-                retValue = DBUtility.DbHelperSqlite.ExecuteSql("INSERT INTO BLERecord (OpenTime,UserID, CloseTime) values (@OpenTime,@UserId,@CloseTime)", sqpram) > 0;
+                retValue = DBUtility.DbHelperSqlite.ExecuteSql("INSERT INTO BLERecord (OpenTime,UserID, CloseTime) values (@OpenTime,@UserId,@CloseTime)", parameters) > 0;
 
                 int count = Convert.ToInt32(DBUtility.DbHelperSqlite.GetSingle("select count(1) from  BLERecord"));
                 if (count > _cntMax)
@@ -404,13 +404,13 @@ namespace com.Dorravo.Leams.CardAuthenticationLib
             try
             {
                 DBUtility.DbHelperSqlite.connectionString = DataStorageHepler.connectionString;
-                SQLiteParameter[] sqpram = new SQLiteParameter[3];
+                SQLiteParameter[] parameters = new SQLiteParameter[3];
 
-                sqpram[0] = new SQLiteParameter("@OpenTime", (int)logonInfo.Opentime);
-                sqpram[1] = new SQLiteParameter("@UserId", (int)logonInfo.Userid);
-                sqpram[2] = new SQLiteParameter("@CloseTime", (int)logonInfo.CloseTime);
+                parameters[0] = new SQLiteParameter("@OpenTime", (int)logonInfo.Opentime);
+                parameters[1] = new SQLiteParameter("@UserId", (int)logonInfo.Userid);
+                parameters[2] = new SQLiteParameter("@CloseTime", (int)logonInfo.CloseTime);
 
-                if (DBUtility.DbHelperSqlite.ExecuteSql(@"update BLERecord set CloseTime=@CloseTime where OpenTime=@OpenTime and UserID=@UserId", sqpram) > 0)
+                if (DBUtility.DbHelperSqlite.ExecuteSql(@"update BLERecord set CloseTime=@CloseTime where OpenTime=@OpenTime and UserID=@UserId", parameters) > 0)
                 {
                     return true;
                 }
