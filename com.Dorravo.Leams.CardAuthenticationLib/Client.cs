@@ -328,7 +328,7 @@ namespace com.Dorravo.Leams.CardAuthenticationLib
             String strNextUser = __appointmentInfo.nextUserName;
 
             String strBalance = "";
-            String messege = string.Empty;
+            String message = string.Empty;
 
             if (__balanceMsg.showBalance == 1)
             {
@@ -338,7 +338,7 @@ namespace com.Dorravo.Leams.CardAuthenticationLib
             if (__appointmentInfo.result == 1)
             {
                 string key = (__appointmentInfo.AuthType == 0) ? "IDS_No_Next_User" : "IDS_No_Next_User_Auth";
-                messege = String.Format(GetString(key),
+                message = String.Format(GetString(key),
                     curBeginTime.ToString(),
                     curEndTime.ToString(),
                     StringOperation.ToUnicodeString(strBalance).Trim('\0'));
@@ -346,7 +346,7 @@ namespace com.Dorravo.Leams.CardAuthenticationLib
             else if (__appointmentInfo.result == 2)
             {
                 string key = (__appointmentInfo.AuthType == 0) ? "IDS_Has_Next_User" : "IDS_Has_Next_User_Auth";
-                messege = String.Format(GetString(key),
+                message = String.Format(GetString(key),
                     curBeginTime.ToString(),
                     curEndTime.ToString(),
                     StringOperation.ToUnicodeString(strNextUser).Trim('\0'),
@@ -357,11 +357,11 @@ namespace com.Dorravo.Leams.CardAuthenticationLib
             else
             {
                 //show balance	
-                messege = String.Format(GetString("IDS_Privilege_User"),
+                message = String.Format(GetString("IDS_Privilege_User"),
                     StringOperation.ToUnicodeString(strBalance).Trim('\0'));
             }
 
-            __messageOut.MessageOut(messege);            
+            __messageOut.MessageOut(message);            
         }
     }
 

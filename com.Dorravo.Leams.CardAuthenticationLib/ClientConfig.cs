@@ -461,43 +461,43 @@ namespace com.Dorravo.Leams.CardAuthenticationLib
             int currentPos = 0;
             int cardNo;
             int nPos = 0;
-            byte[] card;
+            byte[] userNameBytes;
             string userName;
-            byte[] nn;
+            byte[] passwordBytes;
             string password;
             for (cardNo = 0, nPos = nextAdminUserCardNo; nPos < __adminUserCards.cards.Length && cardNo < totalAdminUserCards; cardNo++, nPos++)
             {
                 UInt32 hardwareID = BitConverter.ToUInt32(buffer, currentPos);
                 if (hardwareID == 0) break;
                 currentPos += cardHeaderLength;
-                int nexPos = 0;
+                int nextPos = 0;
                 for (int i = currentPos; i < buffer.Length; i++)
                 {
                     if (buffer[i] == 0)
                     {
-                        nexPos = i;
+                        nextPos = i;
                         break;
                     }
                 }
-                if (nexPos == 0) break;
-                card = new byte[nexPos - currentPos];
-                Array.Copy(buffer, currentPos, card, 0, nexPos - currentPos);
-                userName = System.Text.Encoding.Default.GetString(card);
-                currentPos = nexPos + 1;
-                nexPos = 0;
+                if (nextPos == 0) break;
+                userNameBytes = new byte[nextPos - currentPos];
+                Array.Copy(buffer, currentPos, userNameBytes, 0, nextPos - currentPos);
+                userName = System.Text.Encoding.Default.GetString(userNameBytes);
+                currentPos = nextPos + 1;
+                nextPos = 0;
                 for (int i = currentPos; i < buffer.Length; i++)
                 {
                     if (buffer[i] == 0)
                     {
-                        nexPos = i;
+                        nextPos = i;
                         break;
                     }
                 }
-                if (nexPos == 0) break;
-                nn = new byte[nexPos - currentPos];
-                Array.Copy(buffer, currentPos, nn, 0, nexPos - currentPos);
-                password = System.Text.Encoding.Default.GetString(nn);
-                currentPos = nexPos + 1;
+                if (nextPos == 0) break;
+                passwordBytes = new byte[nextPos - currentPos];
+                Array.Copy(buffer, currentPos, passwordBytes, 0, nextPos - currentPos);
+                password = System.Text.Encoding.Default.GetString(passwordBytes);
+                currentPos = nextPos + 1;
                 __adminUserCards.cards[nPos].card = hardwareID;
                 __adminUserCards.cards[nPos].userName = userName;
                 __adminUserCards.cards[nPos].password = password;

@@ -84,7 +84,7 @@ namespace com.Dorravo.Leams.CardAuthenticationLib
 
         private bool SendARPPacket()
         {
-            bool isRunning = false;
+            bool isStop = false;
             Int64 st_mac = 0;
             Int32 len = 6;
             if (_isLoop)
@@ -99,7 +99,7 @@ namespace com.Dorravo.Leams.CardAuthenticationLib
                 SendARP(_destIp, 0, ref st_mac, ref len);
             }
             _isLoop = !_isLoop;
-            return isRunning;
+            return isStop;
         }
     }
 }
