@@ -156,26 +156,26 @@ namespace com.Dorravo.Leams.CardAuthenticationLib
                 }
                 uint card = BitConverter.ToUInt32(pBuffer, begin);
                 begin += sizeofUInt32;
-                int strNameLen = 0;
+                int endPos = 0;
                 for (int j = begin; j < pBuffer.Length; j++)
                 {
                     if (pBuffer[j] == 0)
                     {
-                        strNameLen = j;
+                        endPos = j;
                         break;
                     }
                 }
 
-                if (strNameLen == 0)
+                if (endPos == 0)
                 {
                     return false;
                 }
                 else
                 {
-                    byte[] byte_strNameLen = new byte[strNameLen - begin];
-                    Array.Copy(pBuffer, begin, byte_strNameLen, 0, strNameLen - begin);
-                    string UserName = System.Text.Encoding.Default.GetString(byte_strNameLen);
-                    begin = strNameLen + 1;
+                    byte[] nameBytes = new byte[endPos - begin];
+                    Array.Copy(pBuffer, begin, nameBytes, 0, endPos - begin);
+                    string UserName = System.Text.Encoding.Default.GetString(nameBytes);
+                    begin = endPos + 1;
                     if (!HasBytes(pBuffer, begin, 2 * Marshal.SizeOf(typeof(SYSTEMTIME)) + sizeofUInt32))
                     {
                         return false;
@@ -248,63 +248,63 @@ namespace com.Dorravo.Leams.CardAuthenticationLib
                 }
                 uint card = BitConverter.ToUInt32(pBuffer, begin);
                 begin += sizeofUInt32;
-                int strNameLen = 0;
+                int endPos = 0;
                 for (int j = begin; j < pBuffer.Length; j++)
                 {
                     if (pBuffer[j] == 0)
                     {
-                        strNameLen = j;
+                        endPos = j;
                         break;
                     }
                 }
 
-                if (strNameLen == 0)
+                if (endPos == 0)
                 {
                     return false;
                 }
                 else
                 {
-                    byte[] byte_strNameLen = new byte[strNameLen - begin];
-                    Array.Copy(pBuffer, begin, byte_strNameLen, 0, strNameLen - begin);
-                    string UserName = System.Text.Encoding.Default.GetString(byte_strNameLen);
-                    begin = strNameLen + 1;
-                    strNameLen = 0;
+                    byte[] nameBytes = new byte[endPos - begin];
+                    Array.Copy(pBuffer, begin, nameBytes, 0, endPos - begin);
+                    string UserName = System.Text.Encoding.Default.GetString(nameBytes);
+                    begin = endPos + 1;
+                    endPos = 0;
                     for (int j = begin; j < pBuffer.Length; j++)
                     {
                         if (pBuffer[j] == 0)
                         {
-                            strNameLen = j;
+                            endPos = j;
                             break;
                         }
                     }
 
-                    if (strNameLen == 0)
+                    if (endPos == 0)
                     {
                         return false;
                     }
-                    byte[] byte_LabelLen = new byte[strNameLen - begin];
-                    Array.Copy(pBuffer, begin, byte_LabelLen, 0, strNameLen - begin);
-                    string Label = System.Text.Encoding.Default.GetString(byte_LabelLen);
-                    begin = strNameLen + 1;
-                    strNameLen = 0;
+                    byte[] labelBytes = new byte[endPos - begin];
+                    Array.Copy(pBuffer, begin, labelBytes, 0, endPos - begin);
+                    string Label = System.Text.Encoding.Default.GetString(labelBytes);
+                    begin = endPos + 1;
+                    endPos = 0;
 
                     for (int j = begin; j < pBuffer.Length; j++)
                     {
                         if (pBuffer[j] == 0)
                         {
-                            strNameLen = j;
+                            endPos = j;
                             break;
                         }
                     }
 
-                    if (strNameLen == 0)
+                    if (endPos == 0)
                     {
                         return false;
                     }
-                    byte[] byte_PasswordLen = new byte[strNameLen - begin];
-                    Array.Copy(pBuffer, begin, byte_PasswordLen, 0, strNameLen - begin);
-                    string Password = System.Text.Encoding.Default.GetString(byte_PasswordLen);
-                    begin = strNameLen + 1;
+                    byte[] passwordBytes = new byte[endPos - begin];
+                    Array.Copy(pBuffer, begin, passwordBytes, 0, endPos - begin);
+                    string Password = System.Text.Encoding.Default.GetString(passwordBytes);
+                    begin = endPos + 1;
                     if (!HasBytes(pBuffer, begin, 2 * Marshal.SizeOf(typeof(SYSTEMTIME)) + sizeofUInt32))
                     {
                         return false;
