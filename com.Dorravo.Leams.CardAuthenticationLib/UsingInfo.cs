@@ -29,17 +29,13 @@ namespace com.Dorravo.Leams.CardAuthenticationLib
         {
             try
             {
-                byte[] logonInfoByte = StructConvert.StructToBytes(LogonInfo);
-                DataStorageHepler.SetConfig("UsingInfo_LogonInfo", logonInfoByte);
+                DataStorageHepler.SetConfig("UsingInfo_LogonInfo", StructConvert.StructToBytes(LogonInfo));
 
-                byte[] projectInfoByte = StructConvert.StructToBytes(ProjectInfo);
-                DataStorageHepler.SetConfig("UsingInfo_ProjectInfo", projectInfoByte);
+                DataStorageHepler.SetConfig("UsingInfo_ProjectInfo", StructConvert.StructToBytes(ProjectInfo));
 
-                byte[] logonLocalTimeByte = StructConvert.StructToBytes(_logonLocalTime.GetAsSystemTime());
-                DataStorageHepler.SetConfig("UsingInfo_LogonLocalTime", logonLocalTimeByte);
+                DataStorageHepler.SetConfig("UsingInfo_LogonLocalTime", StructConvert.StructToBytes(_logonLocalTime.GetAsSystemTime()));
 
-                byte[] logonInformationByte = StructConvert.StructToBytes(Userinformation);
-                DataStorageHepler.SetConfig("UsingInfo_Userinformation", logonInformationByte);
+                DataStorageHepler.SetConfig("UsingInfo_Userinformation", StructConvert.StructToBytes(Userinformation));
             }
             catch (System.Exception e)
             {
