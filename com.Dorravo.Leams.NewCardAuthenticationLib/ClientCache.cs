@@ -38,7 +38,7 @@ namespace com.Dorravo.Leams.NewCardAuthenticationLib
             __serverIP = "";
             __serverPort = 0;
             __replyTimeout = 0;
-            __timeout = -1;
+            __timeout = Timeout.Infinite;
             __sendInterval = 30000;
 
             __shutdownEvent = new ManualResetEvent(false);
@@ -190,7 +190,7 @@ namespace com.Dorravo.Leams.NewCardAuthenticationLib
                         SendFirstDataBlock();
                         Output.OutputLog(string.Format("ClientCache.Run() - _newTaskEvent - SendFirstDataBlock()."));
                         break;
-                    case 258:
+                    case WaitHandle.WaitTimeout:
                         TrySendAgain();
                         Output.OutputLog(string.Format("ClientCache.Run() - WaitTimeout - TrySendAgain()."));
                         break;
@@ -289,7 +289,7 @@ namespace com.Dorravo.Leams.NewCardAuthenticationLib
             if (__dataRealLen > 0)
                 __timeout = __sendInterval;//30 seconds
             else
-                __timeout = -1;
+                __timeout = Timeout.Infinite;
         }
 
         private bool SendData(Byte[] data, int dataLen)
