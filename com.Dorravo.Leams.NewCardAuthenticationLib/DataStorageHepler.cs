@@ -178,18 +178,18 @@ namespace com.Dorravo.Leams.NewCardAuthenticationLib
         /// </summary>
         /// <param name="card">编号。</param>
         /// <param name="userName">用户名。</param>
-        /// <param name="starTtime">授权开始时间。</param>
+        /// <param name="startTime">授权开始时间。</param>
         /// <param name="endTime">授权结束时间。</param>
         /// <param name="flag">标志。</param>
         /// <returns>true表添加成功。</returns>
-        public static bool AddOfflineRecord(uint card, string userName, SystemTime starTtime, SystemTime endTime, uint flag)
+        public static bool AddOfflineRecord(uint card, string userName, SystemTime startTime, SystemTime endTime, uint flag)
         {
             switch (__mode)
             {
                 case "File":
-                    return FileStorageHelper.AddOfflineRecord(card, userName, starTtime, endTime, flag);
+                    return FileStorageHelper.AddOfflineRecord(card, userName, startTime, endTime, flag);
                 case "Mdb":
-                    return MDBStorageHelper.AddOfflineRecord(card, userName, starTtime, endTime, flag);
+                    return MDBStorageHelper.AddOfflineRecord(card, userName, startTime, endTime, flag);
                 default:
                     throw new ExceptionEx("DataStorageHepler.AddOfflineRecord", "未知模式");
             }
@@ -202,18 +202,18 @@ namespace com.Dorravo.Leams.NewCardAuthenticationLib
         /// <param name="userName">用户名。</param>
         /// <param name="label">标签。</param>
         /// <param name="password">密码</param>
-        /// <param name="starTtime">授权开始时间。</param>
+        /// <param name="startTime">授权开始时间。</param>
         /// <param name="endTime">授权结束时间。</param>
         /// <param name="flag">标志。</param>
         /// <returns>true表添加成功。</returns>
-        public static bool AddOfflineRecord(uint card, string userName, string label, string password, SystemTime starTtime, SystemTime endTime, uint flag)
+        public static bool AddOfflineRecord(uint card, string userName, string label, string password, SystemTime startTime, SystemTime endTime, uint flag)
         {
             switch (__mode)
             {
                 case "File":
-                    return FileStorageHelper.AddOfflineRecord(card, userName, label, password, starTtime, endTime, flag);
+                    return FileStorageHelper.AddOfflineRecord(card, userName, label, password, startTime, endTime, flag);
                 case "Mdb":
-                    return MDBStorageHelper.AddOfflineRecord(card, userName, label, password, starTtime, endTime, flag);
+                    return MDBStorageHelper.AddOfflineRecord(card, userName, label, password, startTime, endTime, flag);
                 default:
                     throw new ExceptionEx("DataStorageHepler.AddOfflineRecord", "未知模式");
             }

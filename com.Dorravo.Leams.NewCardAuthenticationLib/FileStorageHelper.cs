@@ -213,12 +213,12 @@ namespace com.Dorravo.Leams.NewCardAuthenticationLib
             return false;
         }
 
-        public static bool AddOfflineRecord(uint card, string userName, SystemTime starTtime, SystemTime endTime, uint flag)
+        public static bool AddOfflineRecord(uint card, string userName, SystemTime startTime, SystemTime endTime, uint flag)
         {
             return true;
         }
 
-        public static bool AddOfflineRecord(uint card, string userName, string label, string password, SystemTime starTtime, SystemTime endTime, uint flag)
+        public static bool AddOfflineRecord(uint card, string userName, string label, string password, SystemTime startTime, SystemTime endTime, uint flag)
         {
             return true;
         }

@@ -191,7 +191,7 @@ namespace com.Dorravo.Leams.NewCardAuthenticationLib
             }
         }
 
-        public static bool AddOfflineRecord(uint card, string userName, SystemTime starTtime, SystemTime endTime, uint flag)
+        public static bool AddOfflineRecord(uint card, string userName, SystemTime startTime, SystemTime endTime, uint flag)
         {
             try
             {
@@ -203,12 +203,12 @@ namespace com.Dorravo.Leams.NewCardAuthenticationLib
                     (int)card, (int)flag)))
                 {
                     DbHelperOleDb.ExecuteSql(String.Format("UPDATE OfflineRecord SET UserName = @UserName, StartTime = #{0}#, EndTime = #{1}# WHERE Card = {2} AND Flag = {3}",
-                        starTtime.ToString(), endTime.ToString(), (int)card, (int)flag), paraUserName);
+                        startTime.ToString(), endTime.ToString(), (int)card, (int)flag), paraUserName);
                 }
                 else
                 {
                     DbHelperOleDb.ExecuteSql(String.Format("INSERT INTO OfflineRecord (Card, UserName, Flag, StartTime, EndTime) values ({0}, @UserName, {1}, #{2}#, #{3}#)",
-                        (int)card, (int)flag, starTtime.ToString(), endTime.ToString()), paraUserName);
+                        (int)card, (int)flag, startTime.ToString(), endTime.ToString()), paraUserName);
                 }
                 return true;
             }
@@ -218,7 +218,7 @@ namespace com.Dorravo.Leams.NewCardAuthenticationLib
             }
         }
 
-        public static bool AddOfflineRecord(uint card, string userName, string label, string password, SystemTime starTtime, SystemTime endTime, uint flag)
+        public static bool AddOfflineRecord(uint card, string userName, string label, string password, SystemTime startTime, SystemTime endTime, uint flag)
         {
             try
             {
@@ -234,12 +234,12 @@ namespace com.Dorravo.Leams.NewCardAuthenticationLib
                     (int)card, (int)flag)))
                 {
                     DbHelperOleDb.ExecuteSql(String.Format("UPDATE OfflineRecord SET UserName = @UserName, UserLabel = @UserLabel, UserPassword = @UserPassword, StartTime = #{0}#, EndTime = #{1}# WHERE Card = {2} AND Flag = {3}",
-                        starTtime.ToString(), endTime.ToString(), (int)card, (int)flag), paraUserName, paraLabel, paraPassword);
+                        startTime.ToString(), endTime.ToString(), (int)card, (int)flag), paraUserName, paraLabel, paraPassword);
                 }
                 else
                 {
                     DbHelperOleDb.ExecuteSql(String.Format("INSERT INTO OfflineRecord (Card, UserName, UserLabel, UserPassword, Flag, StartTime, EndTime) values ({0}, @UserName, @UserLabel, @UserPassword, {1}, #{2}#, #{3}#)",
-                        (int)card, (int)flag, starTtime.ToString(), endTime.ToString()), paraUserName, paraLabel, paraPassword);
+                        (int)card, (int)flag, startTime.ToString(), endTime.ToString()), paraUserName, paraLabel, paraPassword);
                 }
 
                 return true;
