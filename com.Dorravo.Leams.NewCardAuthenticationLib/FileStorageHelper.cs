@@ -77,8 +77,7 @@ namespace com.Dorravo.Leams.NewCardAuthenticationLib
                     if (node != null)
                     {
                         string conf = ((XmlElement)node).GetAttribute("ConfigContent");
-                        object obj = Convert.FromBase64String(conf);
-                        return obj;
+                        return Convert.FromBase64String(conf);
                     }
                     else
                     {
@@ -147,8 +146,7 @@ namespace com.Dorravo.Leams.NewCardAuthenticationLib
                     if (cache != null)
                     {
                         string data = ((XmlElement)cache).GetAttribute("CacheData");
-                        object obj = Convert.FromBase64String(data);
-                        return obj;
+                        return Convert.FromBase64String(data);
                     }
                     else
                     {
@@ -293,8 +291,7 @@ namespace com.Dorravo.Leams.NewCardAuthenticationLib
                     XmlNode node = root.SelectSingleNode("Lang");
                     if (node != null)
                     {
-                        string lang = ((XmlElement)node).InnerText;
-                        return lang;
+                        return ((XmlElement)node).InnerText;
                     }
                     else
                     {

@@ -66,8 +66,7 @@ namespace com.Dorravo.Leams.NewCardAuthenticationLib
                 OleDbParameter paraConfigName = new OleDbParameter("@ConfigName", OleDbType.VarChar);
                 paraConfigName.Value = ConfigName;
 
-                object obj = DbHelperOleDb.GetSingle("SELECT ConfigContent FROM Config WHERE ConfigName = @ConfigName", paraConfigName);
-                return obj;
+                return DbHelperOleDb.GetSingle("SELECT ConfigContent FROM Config WHERE ConfigName = @ConfigName", paraConfigName);
             }
             catch (Exception ex)
             {
@@ -110,8 +109,7 @@ namespace com.Dorravo.Leams.NewCardAuthenticationLib
             try
             {
                 DbHelperOleDb.connectionString = DataStorageHepler.connectionString;
-                object obj = DbHelperOleDb.GetSingle("SELECT TOP 1 CacheData FROM Cache ORDER BY ID ASC");
-                return obj;
+                return DbHelperOleDb.GetSingle("SELECT TOP 1 CacheData FROM Cache ORDER BY ID ASC");
             }
             catch (Exception ex)
             {
@@ -128,8 +126,7 @@ namespace com.Dorravo.Leams.NewCardAuthenticationLib
             try
             {
                 DbHelperOleDb.connectionString = DataStorageHepler.connectionString;
-                int iRet = DbHelperOleDb.ExecuteSql("DELETE FROM Cache WHERE ID = (SELECT TOP 1 ID FROM Cache ORDER BY ID ASC)");
-                return iRet;
+                return DbHelperOleDb.ExecuteSql("DELETE FROM Cache WHERE ID = (SELECT TOP 1 ID FROM Cache ORDER BY ID ASC)");
             }
             catch (Exception ex)
             {
@@ -323,8 +320,7 @@ namespace com.Dorravo.Leams.NewCardAuthenticationLib
             try
             {
                 DbHelperOleDb.connectionString = DataStorageHepler.connectionString;
-                string obj = (string)DbHelperOleDb.GetSingle("SELECT LangType FROM Lang");
-                return obj;
+                return (string)DbHelperOleDb.GetSingle("SELECT LangType FROM Lang");
             }
             catch (Exception ex)
             {
