@@ -179,7 +179,7 @@ namespace com.Dorravo.Leams.NewCardAuthenticationLib
                         int endPos = 0;
                         for (int idx = hasReadBufLen; idx < cmdSendUsers.users.Length; idx++)
                         {
-                            if (cmdSendUsers.users[idx] == (Byte)0)
+                            if (cmdSendUsers.users[idx] == 0)
                             {
                                 endPos = idx;
                                 break;
@@ -242,7 +242,7 @@ namespace com.Dorravo.Leams.NewCardAuthenticationLib
                     int endPos = 0;
                     for (int idx = hasReadBufLen; idx < cmdAdminUserCards.buffer.Length; idx++)
                     {
-                        if (cmdAdminUserCards.buffer[idx] == (Byte)0)
+                        if (cmdAdminUserCards.buffer[idx] == 0)
                         {
                             endPos = idx;
                             break;
@@ -260,7 +260,7 @@ namespace com.Dorravo.Leams.NewCardAuthenticationLib
                     endPos = 0;
                     for (int idx = hasReadBufLen; idx < cmdAdminUserCards.buffer.Length; idx++)
                     {
-                        if (cmdAdminUserCards.buffer[idx] == (Byte)0)
+                        if (cmdAdminUserCards.buffer[idx] == 0)
                         {
                             endPos = idx;
                             break;
