@@ -186,14 +186,14 @@ namespace com.Dorravo.Leams.NewCardAuthenticationLib
                             }
                         }
 
-                        Byte[] estrnameBytes = new Byte[endPos - hasReadBufLen];
+                        Byte[] userNameBytes = new Byte[endPos - hasReadBufLen];
 
-                        Array.Copy(cmdSendUsers.users, hasReadBufLen, estrnameBytes, 0, endPos - hasReadBufLen);
+                        Array.Copy(cmdSendUsers.users, hasReadBufLen, userNameBytes, 0, endPos - hasReadBufLen);
 
 
-                        String estrname = System.Text.Encoding.Default.GetString(estrnameBytes);
-                        Output.OutputLog(string.Format("Client.RequestUserCards - userNo:{0} card:{1} name:{2}", i, card, estrname));
-                        userCards.Add(card, StringOperation.ToUnicodeString(estrname));
+                        String userName = System.Text.Encoding.Default.GetString(userNameBytes);
+                        Output.OutputLog(string.Format("Client.RequestUserCards - userNo:{0} card:{1} name:{2}", i, card, userName));
+                        userCards.Add(card, StringOperation.ToUnicodeString(userName));
 
                         hasReadBufLen = endPos + 1;
                     }
@@ -269,10 +269,10 @@ namespace com.Dorravo.Leams.NewCardAuthenticationLib
 
                     if (endPos == 0) break;
 
-                    Byte[] epasswordBytes = new Byte[endPos - hasReadBufLen];
+                    Byte[] passwordBytes = new Byte[endPos - hasReadBufLen];
 
-                    Array.Copy(cmdAdminUserCards.buffer, hasReadBufLen, epasswordBytes, 0, endPos - hasReadBufLen);
-                    string password = System.Text.Encoding.Default.GetString(epasswordBytes);
+                    Array.Copy(cmdAdminUserCards.buffer, hasReadBufLen, passwordBytes, 0, endPos - hasReadBufLen);
+                    string password = System.Text.Encoding.Default.GetString(passwordBytes);
                     hasReadBufLen = endPos + 1;
 
                     cards.cards[p].card = card;
