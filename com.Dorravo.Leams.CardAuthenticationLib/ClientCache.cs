@@ -38,7 +38,7 @@ namespace com.Dorravo.Leams.CardAuthenticationLib
             __serverIP = "";
             __serverPort = 0;
             __replyTimeout = 0;
-            __timeout = -1;
+            __timeout = Timeout.Infinite;
             __sendInterval = 1000 * 30;
             __shutdownEvent = new ManualResetEvent(false);
             __newTaskEvent = new ManualResetEvent(false);
@@ -285,7 +285,7 @@ namespace com.Dorravo.Leams.CardAuthenticationLib
             if (__dataRealLen > 0)
                 __timeout = __sendInterval;
             else
-                __timeout = -1;
+                __timeout = Timeout.Infinite;
         }
 
         private bool SendData(byte[] data, int dataLen)
