@@ -139,17 +139,17 @@ namespace com.Dorravo.Leams.CardAuthenticationLib
         }
 
         public static bool AddOfflineRecord(uint card, string userName,
-            SystemTime starTtime, SystemTime endTime, uint flag)
+            SystemTime startTime, SystemTime endTime, uint flag)
         {
             switch (__mode)
             {
                 case "File":
                     return FileStorageHelper.AddOfflineRecord(card, userName,
-                        starTtime, endTime, flag);
+                        startTime, endTime, flag);
 
                 case "Mdb":
                     return SQLiteDBStorageHelper.AddOfflineRecord(card, userName,
-                        starTtime, endTime, flag);
+                        startTime, endTime, flag);
 
                 default:
                     throw new ExceptionEx("DataStorageHepler.AddOfflineRecord", "未知模式");
@@ -157,17 +157,17 @@ namespace com.Dorravo.Leams.CardAuthenticationLib
         }
 
         public static bool AddOfflineRecord(uint card, string userName, string label, string password, 
-            SystemTime starTtime, SystemTime endTime, uint flag)
+            SystemTime startTime, SystemTime endTime, uint flag)
         {
             switch (__mode)
             {
                 case "File":
                     return FileStorageHelper.AddOfflineRecord(card, userName, label, password,
-                        starTtime, endTime, flag);
+                        startTime, endTime, flag);
 
                 case "Mdb":
                     return SQLiteDBStorageHelper.AddOfflineRecord(card, userName, label, password,
-                        starTtime, endTime, flag);
+                        startTime, endTime, flag);
 
                 default:
                     throw new ExceptionEx("DataStorageHepler.AddOfflineRecord", "未知模式");

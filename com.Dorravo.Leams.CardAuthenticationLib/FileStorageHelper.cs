@@ -184,12 +184,12 @@ namespace com.Dorravo.Leams.CardAuthenticationLib
         }
 
         public static bool AddOfflineRecord(uint card, string userName,
-            SystemTime starTtime, SystemTime endTime, uint flag)
+            SystemTime startTime, SystemTime endTime, uint flag)
         {
             return true;
         }
         public static bool AddOfflineRecord(uint card, string userName, string label, string password, 
-            SystemTime starTtime, SystemTime endTime, uint flag)
+            SystemTime startTime, SystemTime endTime, uint flag)
         {
             return true;
         }

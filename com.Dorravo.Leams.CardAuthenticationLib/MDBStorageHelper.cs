@@ -175,7 +175,7 @@ namespace com.Dorravo.Leams.CardAuthenticationLib
                 throw new ExceptionEx("MDBStorageHelper.CheckAuthorization()", e.Message);
             }
         }
-        public static bool AddOfflineRecord(uint card, string userName, SystemTime starTtime, SystemTime endTime, uint flag)
+        public static bool AddOfflineRecord(uint card, string userName, SystemTime startTime, SystemTime endTime, uint flag)
         {
             try
             {
@@ -188,11 +188,11 @@ namespace com.Dorravo.Leams.CardAuthenticationLib
 
                 if (DbHelperOleDb.Exists(string.Format("SELECT COUNT(ID) FROM OfflineRecord WHERE Card = {0} AND Flag = {1}", (int)card, (int)flag)))
                 {
-                    DbHelperOleDb.ExecuteSql(string.Format("UPDATE OfflineRecord SET UserName = @UserName, StartTime = #{0}#, EndTime = #{1}# WHERE Card = {2} AND Flag = {3}", starTtime, endTime, (int)card, (int)flag), parameters);
+                    DbHelperOleDb.ExecuteSql(string.Format("UPDATE OfflineRecord SET UserName = @UserName, StartTime = #{0}#, EndTime = #{1}# WHERE Card = {2} AND Flag = {3}", startTime, endTime, (int)card, (int)flag), parameters);
                 }
                 else
                 {
-                    DbHelperOleDb.ExecuteSql(string.Format("INSERT INTO OfflineRecord (Card, UserName, Flag, StartTime, EndTime) values ({0}, @UserName, {1}, #{2}#, #{3}#)", (int)card, (int)flag, starTtime, endTime), parameters);
+                    DbHelperOleDb.ExecuteSql(string.Format("INSERT INTO OfflineRecord (Card, UserName, Flag, StartTime, EndTime) values ({0}, @UserName, {1}, #{2}#, #{3}#)", (int)card, (int)flag, startTime, endTime), parameters);
                 }
 
                 return true;
@@ -202,7 +202,7 @@ namespace com.Dorravo.Leams.CardAuthenticationLib
                 throw new ExceptionEx("MDBStorageHelper.AddOfflineRecord()", e.Message);
             }
         }
-        public static bool AddOfflineRecord(uint card, string userName, string label, string password, SystemTime starTtime, SystemTime endTime, uint flag)
+        public static bool AddOfflineRecord(uint card, string userName, string label, string password, SystemTime startTime, SystemTime endTime, uint flag)
         {
             try
             {
@@ -219,11 +219,11 @@ namespace com.Dorravo.Leams.CardAuthenticationLib
 
                 if (DbHelperOleDb.Exists(string.Format("SELECT COUNT(ID) FROM OfflineRecord WHERE Card = {0} AND Flag = {1}", (int)card, (int)flag)))
                 {
-                    DbHelperOleDb.ExecuteSql(string.Format("UPDATE OfflineRecord SET UserName = @UserName, UserLabel = @UserLabel, UserPassword = @UserPassword, StartTime = #{0}#, EndTime = #{1}# WHERE Card = {2} AND Flag = {3}", starTtime, endTime, (int)card, (int)flag), parameters);
+                    DbHelperOleDb.ExecuteSql(string.Format("UPDATE OfflineRecord SET UserName = @UserName, UserLabel = @UserLabel, UserPassword = @UserPassword, StartTime = #{0}#, EndTime = #{1}# WHERE Card = {2} AND Flag = {3}", startTime, endTime, (int)card, (int)flag), parameters);
                 }
                 else
                 {
-                    DbHelperOleDb.ExecuteSql(string.Format("INSERT INTO OfflineRecord (Card, UserName, UserLabel, UserPassword, Flag, StartTime, EndTime) values ({0}, @UserName, @UserLabel, @UserPassword, {1}, #{2}#, #{3}#)", (int)card, (int)flag, starTtime, endTime), parameters);
+                    DbHelperOleDb.ExecuteSql(string.Format("INSERT INTO OfflineRecord (Card, UserName, UserLabel, UserPassword, Flag, StartTime, EndTime) values ({0}, @UserName, @UserLabel, @UserPassword, {1}, #{2}#, #{3}#)", (int)card, (int)flag, startTime, endTime), parameters);
                 }
 
                 return true;

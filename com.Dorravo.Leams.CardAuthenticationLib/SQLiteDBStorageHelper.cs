@@ -200,11 +200,11 @@ namespace com.Dorravo.Leams.CardAuthenticationLib
         /// </summary>
         /// <param name="card"></param>
         /// <param name="userName"></param>
-        /// <param name="starTtime"></param>
+        /// <param name="startTime"></param>
         /// <param name="endTime"></param>
         /// <param name="flag"></param>
         /// <returns></returns>
-        public static bool AddOfflineRecord(uint card, string userName, DataStruct.SystemTime starTtime, DataStruct.SystemTime endTime, uint flag)
+        public static bool AddOfflineRecord(uint card, string userName, DataStruct.SystemTime startTime, DataStruct.SystemTime endTime, uint flag)
         {
             try
             {
@@ -214,12 +214,12 @@ namespace com.Dorravo.Leams.CardAuthenticationLib
                 if (DBUtility.DbHelperSqlite.Exists(string.Format("SELECT COUNT(ID) FROM OfflineRecord WHERE Card = {0} AND Flag = {1}", (int)card, (int)flag)))
                 {
                     DBUtility.DbHelperSqlite.ExecuteSql(string.Format("UPDATE OfflineRecord SET UserName = @UserName, StartTime = '{0}', EndTime = '{1}' WHERE Card = {2} AND Flag = {3}",
-                        starTtime, endTime, (int)card, (int)flag), pUserName);
+                        startTime, endTime, (int)card, (int)flag), pUserName);
                 }
                 else
                 {
                     DBUtility.DbHelperSqlite.ExecuteSql(string.Format("INSERT INTO OfflineRecord (Card, UserName, Flag, StartTime, EndTime) values ({0}, @UserName, {1}, '{2}', '{3}')",
-                        (int)card, (int)flag, starTtime, endTime), pUserName);
+                        (int)card, (int)flag, startTime, endTime), pUserName);
                 }
                 return true;
             }
@@ -235,11 +235,11 @@ namespace com.Dorravo.Leams.CardAuthenticationLib
         /// <param name="userName"></param>
         /// <param name="label"></param>
         /// <param name="password"></param>
-        /// <param name="starTtime"></param>
+        /// <param name="startTime"></param>
         /// <param name="endTime"></param>
         /// <param name="flag"></param>
         /// <returns></returns>
-        public static bool AddOfflineRecord(uint card, string userName, string label, string password, DataStruct.SystemTime starTtime, DataStruct.SystemTime endTime, uint flag)
+        public static bool AddOfflineRecord(uint card, string userName, string label, string password, DataStruct.SystemTime startTime, DataStruct.SystemTime endTime, uint flag)
         {
             try
             {
@@ -253,12 +253,12 @@ namespace com.Dorravo.Leams.CardAuthenticationLib
                 if (DBUtility.DbHelperSqlite.Exists(string.Format("SELECT COUNT(ID) FROM OfflineRecord WHERE Card = {0} AND Flag = {1}", (int)card, (int)flag)))
                 {
                     DBUtility.DbHelperSqlite.ExecuteSql(string.Format("UPDATE OfflineRecord SET UserName = @UserName, UserLabel = @UserLabel, UserPassword = @UserPassword, StartTime = '{0}', EndTime = '{1}' WHERE Card = {2} AND Flag = {3}",
-                        starTtime, endTime, (int)card, (int)flag), pUserName, pLabel, pPassword);
+                        startTime, endTime, (int)card, (int)flag), pUserName, pLabel, pPassword);
                 }
                 else
                 {
                     DBUtility.DbHelperSqlite.ExecuteSql(string.Format("INSERT INTO OfflineRecord (Card, UserName, UserLabel, UserPassword, Flag, StartTime, EndTime) values ({0}, @UserName, @UserLabel, @UserPassword, {1}, '{2}', '{3}')",
-                        (int)card, (int)flag, starTtime, endTime), pUserName, pLabel, pPassword);
+                        (int)card, (int)flag, startTime, endTime), pUserName, pLabel, pPassword);
                 }
                 return true;
             }
