@@ -36,6 +36,9 @@ namespace com.Dorravo.Leams.CardAuthenticationLib
 
         private int __milliseconds;
 
+        //本次使用已提示过剩余时间
+        private bool __isAlarmed;
+
         //for autologoff and provide user appointmentinfo
         private APPOINTMENTINFO __appointmentInfo;
         private BALANCEMSG __balanceMsg;
@@ -162,6 +165,7 @@ namespace com.Dorravo.Leams.CardAuthenticationLib
                 __balanceMsg.showBalance = 0;
                 __balanceMsg.balance = "";
             }
+            __isAlarmed = false;
 
             ShowMessage();
         }
@@ -171,7 +175,6 @@ namespace com.Dorravo.Leams.CardAuthenticationLib
         {
             Output.OutputLog(String.Format("AutoLogoffServer.Run() - Start..."));
 
-            this.__shutdownEvent.Reset();
             this.__updateEvent.Reset();
 
             WaitHandle[] waitHandles = new WaitHandle[] { this.__shutdownEvent, this.__updateEvent };
@@ -226,6 +229,7 @@ namespace com.Dorravo.Leams.CardAuthenticationLib
                     Output.OutputLog(String.Format("AutoLogoffServer.Run() - Unexpected Exception: {0}", e1.ToString()));
                 }
             }
+            this.__shutdownEvent.Reset();
 
             Output.OutputLog(String.Format("AutoLogoffServer.Run() - end!", 0));
         }
@@ -267,8 +271,9 @@ namespace com.Dorravo.Leams.CardAuthenticationLib
                         //单位为天，小时，分钟，秒
                         endTime.GetSpanTime(systemTime, ref day, ref hour, ref min, ref sec);
 
-                        if ((Int32)(day * 1440 + hour * 60 + min) == __config.AlarmMinute)
+                        if ((Int32)(day * 1440 + hour * 60 + min) == __config.AlarmMinute && !__isAlarmed)
                         {
+                            __isAlarmed = true;
                             string key = (__appointmentInfo.AuthType == 0) ? "IDS_Appointment_Alert" : "IDS_Auth_Alert";
                             String message = String.Format(GetString(key),
                                 __config.AlarmMinute);
@@ -303,8 +308,9 @@ namespace com.Dorravo.Leams.CardAuthenticationLib
                     }
                 }
                 else if (__config.ForceLogoffMinute >= __config.AlarmMinute &&
-                    minutes == __config.ForceLogoffMinute - __config.AlarmMinute)
+                    minutes == __config.ForceLogoffMinute - __config.AlarmMinute && !__isAlarmed)
                 {
+                    __isAlarmed = true;
                     String message = String.Format(GetString("IDS_UseTime_Alert"),
                         __config.AlarmMinute);
                     __messageOut.MessageOut(message);
@@ -425,7 +431,6 @@ namespace com.Dorravo.Leams.CardAuthenticationLib
         {
             Output.OutputLog(String.Format("CheckLogStatusServer.Run() - Start..."));
 
-            __shutdownEvent.Reset();
             __updateEvent.Reset();
 
             WaitHandle[] waitHandles = new WaitHandle[] { this.__shutdownEvent, this.__updateEvent };
@@ -467,6 +472,7 @@ namespace com.Dorravo.Leams.CardAuthenticationLib
                     Output.OutputLog(String.Format("CheckLogStatusServer.Run() - Unexpected Exception: {0}", e1.ToString()));
                 }
             }
+            __shutdownEvent.Reset();
 
             Output.OutputLog(String.Format("CheckLogStatusServer.Run() - end!", 0));
         }
@@ -685,18 +691,16 @@ namespace com.Dorravo.Leams.CardAuthenticationLib
             return true;
         }
 
-        public void OffLineOn(
+        public bool OffLineOn(
             UInt32 card,
             SYSTEMTIME onTime,
             PROJECTINFO project,
             Guid operationID)
         {
-            __cache.Append(card,
+            return __cache.Append(card,
                     project,
                     new SystemTime(onTime),
                     operationID);
-
-            return;
         }
 
         public bool RequestOff(

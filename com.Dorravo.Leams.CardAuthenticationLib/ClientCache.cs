@@ -155,7 +155,6 @@ namespace com.Dorravo.Leams.CardAuthenticationLib
         {
             Output.OutputLog(String.Format("ClientCache.Run() - Start..."));
 
-            __shutdownEvent.Reset();
             __newTaskEvent.Reset();
 
             WaitHandle[] handles = { __shutdownEvent, __newTaskEvent};
@@ -190,6 +189,7 @@ namespace com.Dorravo.Leams.CardAuthenticationLib
                         break;
                 }
             }
+            __shutdownEvent.Reset();
                         Output.OutputLog(String.Format("ClientCache.Run() - WaitTimeout - end!"));
 
         }

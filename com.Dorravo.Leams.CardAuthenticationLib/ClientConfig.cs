@@ -926,7 +926,7 @@ namespace com.Dorravo.Leams.CardAuthenticationLib
             xml.Append("\t</AdminUserCards>\r\n");
             xml.AppendFormat("\t<UniqueCode use=\"{0}\" value=\"{1}\" />\r\n", this.UseDHCP ? 1 : 0, this.DHCPCodeArrayString);
             xml.AppendFormat("\t<ForceControl logoff=\"{0}\" close=\"{1}\" logofftime=\"{2}\" closetime=\"{3}\" alarmtime=\"{4}\" />\r\n",
-                IsForceLogoff ? 1 : 0, IsForceClose ? 1 : 0, ForceLogoffMinute, ForceCloseMinute, AlarmMinute);
+                __isForceLogoff ? 1 : 0, __isForceClose ? 1 : 0, ForceLogoffMinute, ForceCloseMinute, AlarmMinute);
             xml.AppendFormat("\t<ARP use=\"{0}\" />\r\n", SendArpServer ? 1 : 0);
             xml.AppendFormat("\t<CheckLogStatus second=\"{0}\" />\r\n", SendLogStatusSecond);
             xml.Append("\t<Controllers>\r\n");

@@ -21,7 +21,7 @@ namespace com.Dorravo.Leams.CardAuthenticationLib
         /// <summary>
         /// 清空
         /// </summary>
-        public void Clear()
+        public bool Clear()
         {
             try
             {
@@ -30,7 +30,9 @@ namespace com.Dorravo.Leams.CardAuthenticationLib
             catch (ExceptionEx ex)
             {
                 DisplayErrorText(ex.GetMessage());
+                return false;
             }
+            return true;
         }
         /// <summary>
         /// 判断卡是否授权
@@ -191,7 +193,10 @@ namespace com.Dorravo.Leams.CardAuthenticationLib
                     uint uiflag = BitConverter.ToUInt32(pBuffer, begin);
                     begin += sizeofUInt32;
 
-                    AddOfflineRecord(card, StringOperation.ToUnicodeString(UserName), startTime, endTime, uiflag);
+                    if (!AddOfflineRecord(card, StringOperation.ToUnicodeString(UserName), startTime, endTime, uiflag))
+                    {
+                        return false;
+                    }
                 }
             }
             return true;
@@ -211,7 +216,10 @@ namespace com.Dorravo.Leams.CardAuthenticationLib
                 begin += uint_size;
                 uint flag = BitConverter.ToUInt32(pBuffer, begin);
                 begin += uint_size;
-                DeleteOfflineRecord(card,flag);
+                if (!DeleteOfflineRecord(card,flag))
+                {
+                    return false;
+                }
             }
             return true;
         }
@@ -222,8 +230,7 @@ namespace com.Dorravo.Leams.CardAuthenticationLib
         /// <returns></returns>
         public bool ClearOfflineRecord()
         {
-            Clear();
-            return true;
+            return Clear();
         }
 
         protected void DisplayErrorText(string errMsg)
@@ -321,7 +328,10 @@ namespace com.Dorravo.Leams.CardAuthenticationLib
                     uint uiflag = BitConverter.ToUInt32(pBuffer, begin);
                     begin += sizeofUInt32;
 
-                    AddOfflineRecord(card, StringOperation.ToUnicodeString(UserName), StringOperation.ToUnicodeString(Label), StringOperation.ToUnicodeString(Password), startTime, endTime, uiflag);
+                    if (!AddOfflineRecord(card, StringOperation.ToUnicodeString(UserName), StringOperation.ToUnicodeString(Label), StringOperation.ToUnicodeString(Password), startTime, endTime, uiflag))
+                    {
+                        return false;
+                    }
                 }
             }
             return true;

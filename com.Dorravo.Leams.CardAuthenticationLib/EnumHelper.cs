@@ -163,14 +163,15 @@ namespace com.Dorravo.Leams.CardAuthenticationLib
             return LanguageType.zh_CN;
         }
 
-        public static void SetConfig(LanguageType languageType)
+        public static bool SetConfig(LanguageType languageType)
         {
             try
             {
-                DataStorageHepler.SetLanguage(languageType);
+                return DataStorageHepler.SetLanguage(languageType);
             }
             catch (Exception)
             { }
+            return false;
         }
     }
 

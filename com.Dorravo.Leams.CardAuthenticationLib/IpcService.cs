@@ -34,7 +34,7 @@ namespace com.Dorravo.Leams.CardAuthenticationLib
 
                 List<string> waitRunApp = new List<string>(_waitRunApp);
 
-                if (!waitRunApp.Contains(app))
+                if (!waitRunApp.Where((s, i) => i % 2 == 0).Contains(app))
                 {
                     waitRunApp.Add(app);
                     waitRunApp.Add(args);
@@ -163,8 +163,11 @@ namespace com.Dorravo.Leams.CardAuthenticationLib
                 Output.OutputLog("IpcService():" + e.ToString());
             }
 
-            processIDs = _controllerProcess;
-            processTime = _controllerProcessTime;
+            lock (objRunApp)
+            {
+                processIDs = _controllerProcess;
+                processTime = _controllerProcessTime;
+            }
         }
 
         private object objLogin = new object();
@@ -199,14 +202,16 @@ namespace com.Dorravo.Leams.CardAuthenticationLib
         {
             get
             {
-                if (_isLogin && Process.GetProcesses().FirstOrDefault(p => p.Id == _processID && p.StartTime == _processDateTime) == null)
+                lock (objLogin)
                 {
-                    _isLogin = false;
-                    _processID = 0;
-                    _processDateTime = new DateTime();
+                    if (_isLogin && Process.GetProcesses().FirstOrDefault(p => p.Id == _processID && p.StartTime == _processDateTime) == null)
+                    {
+                        _isLogin = false;
+                        _processID = 0;
+                        _processDateTime = new DateTime();
+                    }
+                    return _isLogin;
                 }
-                return _isLogin;
-
             }
         }
         /// <summary>

@@ -44,7 +44,6 @@ namespace com.Dorravo.Leams.CardAuthenticationLib
         protected override void Run()
         {
             Output.OutputLog(String.Format("SendARPServer.Run() - Start..."));
-            _shutdownEvent.Reset(); // 这几个语句是必须的，因为使用的是同一个ManualEvent事件对象来实现线程的相继启动、终止和继续
             _updateEvent.Reset();
             WaitHandle[] events = new WaitHandle[] { _shutdownEvent, _updateEvent };
 
@@ -79,6 +78,7 @@ namespace com.Dorravo.Leams.CardAuthenticationLib
                     Output.OutputLog(String.Format("SendARPServer.Run() - Unexpected Exception: {0}", e.ToString()));
                 }
             }
+            _shutdownEvent.Reset(); // 这几个语句是必须的，因为使用的是同一个ManualEvent事件对象来实现线程的相继启动、终止和继续
             Output.OutputLog(String.Format("SendARPServer.Run() - WaitTimeout - end!"));
         }
 

@@ -212,6 +212,7 @@ namespace com.Dorravo.Leams.CardAuthenticationLib.BLE
                 int Count = 0;
                 while (Length > 0 && serialPort.IsOpen)
                 {
+                    if (StartIndex + Length > rawData.Length) Array.Resize(ref rawData, StartIndex + Length);
                     Count = serialPort.Read(rawData,StartIndex, Length);
                     StartIndex += Count;
                     Thread.Sleep(200);
