@@ -48,7 +48,7 @@ namespace com.Dorravo.Leams.DB
                     if (binding.BindingType != FieldAttributeType.PARAM)
                         continue;
                     
-                    object value = pi.GetGetMethod().Invoke(__object, null);
+                    object value = pi.GetGetMethod().Invoke(__object, null) ?? DBNull.Value;
                     // ★★★此处必须提供精度和量纲
                     // Precision and scale must be non-zero if using SqlParameter with SqlDbType.Decimal.
                     SqlParameter param = new SqlParameter(binding.Field, binding.DbType, binding.ValueLength,

@@ -56,10 +56,21 @@ namespace com.Dorravo.Leams.EquipmentControllerService
             SACServerStore store = new SACServerStore(serverConfig.UseTwoReadCard, ginaFile);
             __sacListener = new UdpListener(new IPEndPoint(IPAddress.Parse(address), Setting("PortToListenOn")), serverConfig, threadPoolConfig,
                 new SACServerController(store, new ServerMessageOut()));
-            __autoUpdateListener = new UdpListener(new IPEndPoint(IPAddress.Parse(address), Setting("AutoUpdatePort")), serverConfig, threadPoolConfig,
-                new AutoUpdateServerController(ginaFile));
-            __offlineRecordServer = new SACOfflineRecordServer(Setting("OfflineRecordPeriod"));
-            __offlineRecordServer.Start();
+            __autoUpdateListener = null;
+            try
+            {
+                __autoUpdateListener = new UdpListener(new IPEndPoint(IPAddress.Parse(address), Setting("AutoUpdatePort")), serverConfig, threadPoolConfig,
+                    new AutoUpdateServerController(ginaFile));
+                __offlineRecordServer = new SACOfflineRecordServer(Setting("OfflineRecordPeriod"));
+                __offlineRecordServer.Start();
+            }
+            catch (Exception)
+            {
+                // 已启动的侦听器随之停止
+                __sacListener.Stop();
+                if (__autoUpdateListener != null) __autoUpdateListener.Stop();
+                throw;
+            }
 
             Output.OutputLog(String.Format("LeamsServer.Start() - SAC {0}:{1}, AutoUpdate {0}:{2}", address, __settings["PortToListenOn"], __settings["AutoUpdatePort"]));
             Output.EventLog(EventLogEntryType.Information, ICEvents.C_SRV_START_EVENT, "");
