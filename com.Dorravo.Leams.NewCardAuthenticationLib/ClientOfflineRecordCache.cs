@@ -26,7 +26,7 @@ namespace com.Dorravo.Leams.NewCardAuthenticationLib
 		/// <summary>
 		/// 清除离线授权记录
 		/// </summary>
-		public void Clear()
+		public Boolean Clear()
 		{
 			try
 			{
@@ -35,7 +35,9 @@ namespace com.Dorravo.Leams.NewCardAuthenticationLib
             catch (ExceptionEx ee)
             {
                 DisplayErrorText(ee.GetMessage());
+                return false;
 			}
+			return true;
 		}
 
 		/// <summary>
@@ -213,7 +215,7 @@ namespace com.Dorravo.Leams.NewCardAuthenticationLib
 				UInt32 flag = BitConverter.ToUInt32(pBuffer, nbase);
 				nbase += nLen;
 
-                AddOfflineRecord(card, StringOperation.ToUnicodeString(username), startDate, endDate, flag);
+                if (!AddOfflineRecord(card, StringOperation.ToUnicodeString(username), startDate, endDate, flag)) return false;
 			}
 			return true;
 		}
@@ -235,7 +237,7 @@ namespace com.Dorravo.Leams.NewCardAuthenticationLib
 				nbase = nbase + nLen;
 				UInt32 flag = BitConverter.ToUInt32(pBuffer, nbase);
 				nbase = nbase + nLen;
-                DeleteOfflineRecord(card, flag);
+                if (!DeleteOfflineRecord(card, flag)) return false;
 			}
 			return true;
 		}
@@ -246,8 +248,7 @@ namespace com.Dorravo.Leams.NewCardAuthenticationLib
 		/// <returns>是否成功</returns>
 		public Boolean ClearOfflineRecord()
 		{
-			Clear();
-			return true;
+			return Clear();
 		}
 
         protected void DisplayErrorText(String errMsg)
@@ -330,7 +331,7 @@ namespace com.Dorravo.Leams.NewCardAuthenticationLib
                 UInt32 flag = BitConverter.ToUInt32(pBuffer, nbase);
                 nbase += nLen;
 
-                AddOfflineRecord(card, StringOperation.ToUnicodeString(username), StringOperation.ToUnicodeString(label), StringOperation.ToUnicodeString(password), startDate, endDate, flag);
+                if (!AddOfflineRecord(card, StringOperation.ToUnicodeString(username), StringOperation.ToUnicodeString(label), StringOperation.ToUnicodeString(password), startDate, endDate, flag)) return false;
             }
             return true;
         }

@@ -9,10 +9,12 @@ namespace com.Dorravo.Leams.NewCardAuthenticationLib
     {
         public static String GetMD5HashFromFile(string fileName)
         {
-            FileStream file = new FileStream(fileName, FileMode.Open, FileAccess.Read, FileShare.ReadWrite);
-            MD5 md5 = new MD5CryptoServiceProvider();
-            byte[] retVal = md5.ComputeHash(file);
-            file.Close();
+            byte[] retVal;
+            using (FileStream file = new FileStream(fileName, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
+            using (MD5 md5 = new MD5CryptoServiceProvider())
+            {
+                retVal = md5.ComputeHash(file);
+            }
             StringBuilder sb = new StringBuilder();
             for (int i = 0; i < retVal.Length; i++)
             {
