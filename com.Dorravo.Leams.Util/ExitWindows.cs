@@ -40,6 +40,8 @@ namespace com.Dorravo.Leams.Util
         internal static extern bool ExitWindowsEx(UInt32 uFlags, UInt32 dwReason);
         [DllImport("kernel32.dll", ExactSpelling = true)]
         internal static extern uint GetLastError();
+        [DllImport("kernel32.dll", ExactSpelling = true)]
+        internal static extern bool CloseHandle(IntPtr handle);
 
         private static bool DoExitWin(UInt32 uFlags)
         {
@@ -55,8 +57,10 @@ namespace com.Dorravo.Leams.Util
 
             LookupPrivilegeValue(null, SE_SHUTDOWN_NAME, ref tp.Luid);
             AdjustTokenPrivileges(hToken, false, ref tp, 0, IntPtr.Zero, IntPtr.Zero);
+            CloseHandle(hToken);
 
-            if (GetLastError() != ERROR_SUCCESS)
+            // AdjustTokenPrivileges 的错误码由运行时保存（SetLastError），CloseHandle 不改写它
+            if (Marshal.GetLastWin32Error() != ERROR_SUCCESS)
                 return false;
 
             // 实施关闭 

@@ -101,9 +101,9 @@ namespace com.Dorravo.Leams.Util
                 if(forceTermination)
                 {
                     TerminateWorkerThreads();
+                    this.Wait();
                 }
             }
-            this.Wait();
         }
 
 
@@ -199,12 +199,12 @@ namespace com.Dorravo.Leams.Util
         }
         void RemoveThreadFromDictionary(string key)
         {
-            if(!_pool.ContainsKey(key))
-            {
-                return;
-            }
             lock (this.threadlock)
             {
+                if(!_pool.ContainsKey(key))
+                {
+                    return;
+                }
                 _pool.Remove(key);
                 if (_pool.Count == 0)
                 {

@@ -90,6 +90,7 @@ namespace com.Dorravo.Leams.Util
             {
                 _pool.ThreadStopped(this);
             }
+            _activeEvent.Close();
         }
     }
 }
