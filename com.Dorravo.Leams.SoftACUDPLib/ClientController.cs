@@ -80,10 +80,10 @@ namespace com.Dorravo.Leams.SoftACUDPLib
         {
             try
             {
-                System.Net.NetworkInformation.Ping ping = new System.Net.NetworkInformation.Ping();
-                ping.Send(strIP, 1000);
-
-                return true;
+                using (System.Net.NetworkInformation.Ping ping = new System.Net.NetworkInformation.Ping())
+                {
+                    return ping.Send(strIP, 1000).Status == System.Net.NetworkInformation.IPStatus.Success;
+                }
             }
             catch
             {
